@@ -1,0 +1,28 @@
+using System;
+
+namespace BusinessObjects.Publisher.DynamicRecipients.Internal
+{
+	public class PublishingException : System.Exception
+	{
+		private string message;
+		private Exception exp;
+
+		public PublishingException(){}
+
+		/// <summary>
+		/// The message and inner exception are kept in private fields rather than passed to the
+		/// base Exception.
+		/// </summary>
+		public PublishingException(string message_, Exception exp_)
+		{
+			message = message_;
+			exp = exp_;
+		}
+
+
+		public class DataProviderClassNotFound : PublishingException
+		{
+			public DataProviderClassNotFound(string className, Exception exp) : base(className, exp) {}
+		}
+	}
+}
