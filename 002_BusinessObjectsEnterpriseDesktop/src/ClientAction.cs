@@ -16,7 +16,7 @@ namespace BusinessObjects.Enterprise.Desktop
                 IntPtr unknown = Marshal.GetIUnknownForObject(m_Impl);
                 // The interface is queried again on every access rather than cached. Callers get
                 // an ISClientAction view of the same underlying object.
-                object obj2 = Marshal.GetTypedObjectForIUnknown(unknown, typeof(BusinessObjects.Enterprise.Desktop.ISClientAction));
+                object obj2 = Marshal.GetObjectForIUnknown(unknown);
                 Marshal.Release(unknown);
                 return (BusinessObjects.Enterprise.Desktop.ISClientAction) obj2;
 			}
@@ -28,7 +28,7 @@ namespace BusinessObjects.Enterprise.Desktop
             // run with existingObject, so this class and its base both hold a view of the same COM
             // object.
             IntPtr plugin = Marshal.GetIUnknownForObject(existingObject.Interface);
-            object obj = Marshal.GetTypedObjectForIUnknown(plugin, typeof(BusinessObjects.Enterprise.Desktop.ISClientAction));
+            object obj = Marshal.GetObjectForIUnknown(plugin);
             // This Release balances the reference added by GetIUnknownForObject. Leaving it out
             // would leak one reference for each ClientAction built this way.
             Marshal.Release(plugin);
@@ -66,7 +66,7 @@ namespace BusinessObjects.Enterprise.Desktop
 				// ReleaseComObject lowers the wrapper's reference count. Setting m_Impl to null
 				// afterwards makes a second Dispose, such as the one from the finalizer, skip this
 				// block.
-				System.Runtime.InteropServices.Marshal.ReleaseComObject(m_Impl);
+				if (Marshal.IsComObject(m_Impl)) System.Runtime.InteropServices.Marshal.ReleaseComObject(m_Impl);
 				m_Impl = null;
 			}
 	

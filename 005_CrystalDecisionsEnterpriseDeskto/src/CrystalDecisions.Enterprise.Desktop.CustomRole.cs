@@ -29,7 +29,7 @@ namespace CrystalDecisions.Enterprise.Desktop
                 // Going through IUnknown yields an object typed as ISRoleRight even when m_Impl
                 // was handed in as a different managed view of the same COM object.
                 IntPtr unknown = Marshal.GetIUnknownForObject(m_Impl);
-                object o = Marshal.GetTypedObjectForIUnknown(unknown, typeof(CrystalDecisions.Enterprise.Desktop.ISRoleRight));
+                object o = Marshal.GetObjectForIUnknown(unknown);
                 // GetIUnknownForObject adds a COM reference to the pointer; releasing it here
                 // leaves only the reference held by the returned wrapper, which the caller must
                 // release.
@@ -63,7 +63,7 @@ namespace CrystalDecisions.Enterprise.Desktop
             // explicit Dispose, does nothing.
             if (m_Impl != null)
             {
-                Marshal.ReleaseComObject(m_Impl);
+                if (Marshal.IsComObject(m_Impl)) Marshal.ReleaseComObject(m_Impl);
                 m_Impl = null;
             }
 			// After an explicit Dispose the finalizer has nothing left to do, so it is suppressed
@@ -178,7 +178,7 @@ namespace CrystalDecisions.Enterprise.Desktop
             get
             {
                 IntPtr unknown = Marshal.GetIUnknownForObject(m_Impl);
-                object o = Marshal.GetTypedObjectForIUnknown(unknown, typeof(CrystalDecisions.Enterprise.Desktop.ISRoleRights));
+                object o = Marshal.GetObjectForIUnknown(unknown);
                 Marshal.Release(unknown); // Decrement the ref count that was incremented just above.
                 return (CrystalDecisions.Enterprise.Desktop.ISRoleRights) o;
             }
@@ -250,7 +250,7 @@ namespace CrystalDecisions.Enterprise.Desktop
 		{
             if (m_Impl != null)
             {
-                Marshal.ReleaseComObject(m_Impl);
+                if (Marshal.IsComObject(m_Impl)) Marshal.ReleaseComObject(m_Impl);
                 m_Impl = null;
             }
 			System.GC.SuppressFinalize(this);
@@ -311,7 +311,7 @@ namespace CrystalDecisions.Enterprise.Desktop
             get
             {
                 IntPtr unknown = Marshal.GetIUnknownForObject(m_Impl);
-                object o = Marshal.GetTypedObjectForIUnknown(unknown, typeof(CrystalDecisions.Enterprise.Desktop.ISCustomRole));
+                object o = Marshal.GetObjectForIUnknown(unknown);
                 Marshal.Release(unknown); // Decrement the ref count that was incremented just above.
                 return (CrystalDecisions.Enterprise.Desktop.ISCustomRole) o;
             }
@@ -323,7 +323,7 @@ namespace CrystalDecisions.Enterprise.Desktop
             // COM object, so this class releases its own reference in Dispose while the base class
             // keeps and releases its own.
             IntPtr unknown = Marshal.GetIUnknownForObject(existingObject.Interface);
-            object o = Marshal.GetTypedObjectForIUnknown(unknown, typeof(CrystalDecisions.Enterprise.Desktop.ISCustomRole));
+            object o = Marshal.GetObjectForIUnknown(unknown);
             // GetIUnknownForObject adds a reference to the returned pointer; without this Release
             // every constructed wrapper would leak one COM reference.
             Marshal.Release(unknown); // Decrement the ref count that was incremented just above.
@@ -339,7 +339,7 @@ namespace CrystalDecisions.Enterprise.Desktop
         /// This constructor shares one managed reference between this class and the base, which
         /// casts it to ISInfoObject.
         /// </summary>
-        internal CustomRole (CrystalDecisions.Enterprise.Desktop.ISCustomRole impl) : base((CrystalDecisions.Enterprise.Desktop.ISInfoObject)impl) 
+        internal CustomRole (CrystalDecisions.Enterprise.Desktop.ISCustomRole impl) : base((CrystalDecisions.Enterprise.ISInfoObject)impl) 
         {
             m_Impl = impl;
         }
@@ -359,7 +359,7 @@ namespace CrystalDecisions.Enterprise.Desktop
         {
             if (m_Impl != null)
             {
-                Marshal.ReleaseComObject(m_Impl);
+                if (Marshal.IsComObject(m_Impl)) Marshal.ReleaseComObject(m_Impl);
                 m_Impl = null;
             }
             // This class's own COM reference is released first, then the InfoObject base releases

@@ -17,7 +17,7 @@ namespace BusinessObjects.Enterprise.Desktop
                 // is null and this call throws ArgumentNullException rather than
                 // ObjectDisposedException.
                 var pUnk = Marshal.GetIUnknownForObject(m_Impl);
-                set = (ISClientActionSet) Marshal.GetTypedObjectForIUnknown(pUnk, typeof(ISClientActionSet));
+                set = (ISClientActionSet) Marshal.GetObjectForIUnknown(pUnk);
                 Marshal.Release(pUnk);
                 return set;
             }
@@ -29,7 +29,7 @@ namespace BusinessObjects.Enterprise.Desktop
             // does not implement it, the cast on the next line throws InvalidCastException and no
             // wrapper is built.
             IntPtr pUnk = Marshal.GetIUnknownForObject(existingObject.Interface);
-            ISClientActionSet tobj = (ISClientActionSet) Marshal.GetTypedObjectForIUnknown(pUnk, typeof(ISClientActionSet));
+            ISClientActionSet tobj = (ISClientActionSet) Marshal.GetObjectForIUnknown(pUnk);
             // This balances the reference added by GetIUnknownForObject. Without it, each
             // construction would leak one COM reference.
             Marshal.Release(pUnk);
@@ -67,7 +67,7 @@ namespace BusinessObjects.Enterprise.Desktop
         {
             if (m_Impl != null)
             {
-                Marshal.ReleaseComObject(m_Impl);
+                if (Marshal.IsComObject(m_Impl)) Marshal.ReleaseComObject(m_Impl);
                 m_Impl = null;
             }
             // Finalization is suppressed only after base.Dispose returns. If base.Dispose throws,

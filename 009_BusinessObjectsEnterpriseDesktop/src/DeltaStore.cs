@@ -18,7 +18,7 @@ namespace BusinessObjects.Enterprise.Desktop
 				// QueryInterface for ISDeltaStore. A cast alone would only succeed if the runtime
 				// wrapper already exposed that interface.
 				IntPtr punk = Marshal.GetIUnknownForObject(m_Impl);
-				Object obj = Marshal.GetTypedObjectForIUnknown(punk, typeof(ISDeltaStore));
+				Object obj = Marshal.GetObjectForIUnknown(punk);
 				// GetIUnknownForObject added a reference to punk, so it is released here once the
 				// typed wrapper holds its own reference. Skipping this would leak one native
 				// reference on every property read.
@@ -41,7 +41,7 @@ namespace BusinessObjects.Enterprise.Desktop
 			// QueryInterface. If that object does not implement ISDeltaStore, the call throws here
 			// and construction fails.
 			IntPtr punk = Marshal.GetIUnknownForObject(existingObject.Interface);
-			Object obj = Marshal.GetTypedObjectForIUnknown(punk, typeof(ISDeltaStore));
+			Object obj = Marshal.GetObjectForIUnknown(punk);
 			// This balances the AddRef from GetIUnknownForObject. m_Impl keeps the native object
 			// alive through its runtime callable wrapper, not through punk.
 			Marshal.Release(punk);
@@ -89,7 +89,7 @@ namespace BusinessObjects.Enterprise.Desktop
 			      // This decrements the runtime callable wrapper's reference count immediately
 			      // rather than waiting for garbage collection. Any other managed reference to the
 			      // same wrapper becomes unusable once the count reaches zero.
-			      Marshal.ReleaseComObject(m_Impl);
+			      if (Marshal.IsComObject(m_Impl)) Marshal.ReleaseComObject(m_Impl);
 			      // Clearing the field is what the public members test to throw
 			      // ObjectDisposedException after disposal.
 			      m_Impl = null;

@@ -19,7 +19,7 @@ namespace CrystalDecisions.Enterprise.Admin
 		 // Asks the object behind the server admin's interface for the single sign-on interface,
 		 // so both wrappers share one underlying component.
 		 IntPtr pUnk = Marshal.GetIUnknownForObject(existingObject.Interface);
-         m_Impl = (ISSingleSignOnAdmin)Marshal.GetTypedObjectForIUnknown(pUnk, typeof(ISSingleSignOnAdmin));
+         m_Impl = (ISSingleSignOnAdmin)Marshal.GetObjectForIUnknown(pUnk);
          // GetIUnknownForObject added a reference; releasing it here leaves only the typed wrapper
          // holding the object.
          Marshal.Release(pUnk);
@@ -53,7 +53,7 @@ namespace CrystalDecisions.Enterprise.Admin
                 // Each read returns a freshly queried interface reference rather than m_Impl
                 // itself.
                 IntPtr pUnk = Marshal.GetIUnknownForObject(m_Impl);
-                object ao = Marshal.GetTypedObjectForIUnknown(pUnk, typeof(ISSingleSignOnAdmin));
+                object ao = Marshal.GetObjectForIUnknown(pUnk);
                 Marshal.Release(pUnk);
                 return (ISSingleSignOnAdmin)ao; 
             }
@@ -77,7 +77,7 @@ namespace CrystalDecisions.Enterprise.Admin
             // The null check makes a second Dispose, or the finalizer after Dispose, do nothing.
             if(m_Impl != null)
             {
-                Marshal.ReleaseComObject(m_Impl);
+                if (Marshal.IsComObject(m_Impl)) Marshal.ReleaseComObject(m_Impl);
                 m_Impl = null;
             }       
 			// After an explicit Dispose the finalizer has nothing left to release.

@@ -119,7 +119,14 @@ namespace CrystalDecisions.Enterprise
         public PluginInterface PluginInterface { get { return new PluginInterface( MakePlugin() ); } }
 
         /// <summary>the plug-in's own object for the object's kind: this SDK's object where the kind has none</summary>
-        protected virtual object MakePlugin() { return m_interface; }
+        protected virtual object MakePlugin()
+        {
+            object plugin = PluginObject.For( this );
+            if ( plugin == null )
+                return m_interface;
+            AddView( plugin );
+            return plugin;
+        }
 
         public virtual void Dispose() { }
 
