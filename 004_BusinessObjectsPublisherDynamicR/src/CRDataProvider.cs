@@ -10,6 +10,7 @@ using CrystalDecisions.ReportAppServer.ClientDoc;
 using CrystalDecisions.ReportAppServer.DataDefModel;
 using CrystalDecisions.ReportAppServer.Controllers;
 using BusinessObjects.Publisher.DynamicRecipients.Internal;
+using CeLocale = CrystalDecisions.ReportAppServer.DataDefModel.CeLocale;
 
 namespace BusinessObjects.Publisher.DynamicRecipients.CrystalReports
 {

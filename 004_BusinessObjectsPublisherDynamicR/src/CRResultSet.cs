@@ -16,8 +16,7 @@ namespace BusinessObjects.Publisher.DynamicRecipients.CrystalReports
     public partial class CRResultSet : IUREDataReader
     {
         /// <summary>
-        /// Column indexes are 1-based for the public getters, which subtract 1; GetString passes
-        /// its index through unchanged.
+        /// Column indexes are 1-based for the public getters, which subtract 1.
         /// </summary>
         private CRResultSetMetaData metaData = null;
         private CursorWrapper cursorWrapper = null;
@@ -168,7 +167,7 @@ namespace BusinessObjects.Publisher.DynamicRecipients.CrystalReports
         /// </summary>
         public string GetString(int columnIndex)
         {
-            object value = GetCurrentRecordValue(columnIndex);
+            object value = GetCurrentRecordValue(columnIndex - 1);
             if (value != null)
                 if (value is double)
                     return String.Format("{0:0.0}", value);

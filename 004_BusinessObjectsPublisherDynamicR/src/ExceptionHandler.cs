@@ -60,11 +60,11 @@ namespace BusinessObjects.Publisher.DynamicRecipients.CrystalReports
 	    /// <param name="errorCode">the error code</param>
 	    public static void ThrowSQLException(Exception  e, int errorCode)
 		{
-            throw new Exception();
+            throw new Exception(e.Message, e);
 		}
 
 		/// <summary>
-		/// Looks up the message for the given resource key with the given substitution parameters.
+		/// Throws an exception with the message for the given resource key with the given substitution parameters.
 		/// </summary>
 		/// <param name="resourceKey">the resource key of the message</param>
 		/// <param name="errorCode">the error code</param>
@@ -73,6 +73,7 @@ namespace BusinessObjects.Publisher.DynamicRecipients.CrystalReports
 		public static void ThrowReportSDKException(string resourceKey, int errorCode , CultureInfo locale , Object[] subStrings)
 		{
             string  errorMessage = CRDataProviderResourceManager.GetStringWithParams(resourceKey, locale, subStrings );
+            throw new Exception(errorMessage);
 		}		   
 	}
 }

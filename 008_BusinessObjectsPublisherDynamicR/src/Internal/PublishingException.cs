@@ -10,10 +10,9 @@ namespace BusinessObjects.Publisher.DynamicRecipients.Internal
 		public PublishingException(){}
 
 		/// <summary>
-		/// The message and inner exception are kept in private fields rather than passed to the
-		/// base Exception.
+		/// The message and inner exception are kept in private fields and passed to the base Exception.
 		/// </summary>
-		public PublishingException(string message_, Exception exp_)
+		public PublishingException(string message_, Exception exp_) : base(message_, exp_)
 		{
 			message = message_;
 			exp = exp_;
