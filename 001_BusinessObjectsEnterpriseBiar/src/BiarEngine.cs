@@ -258,7 +258,7 @@ namespace BusinessObjects.Enterprise.Biar {
 
 
 		// Adds the biar info to the biar archive
-		private void addBiarInfo(ZipOutputStream outStream, long version) {
+		internal void addBiarInfo(ZipOutputStream outStream, long version) {
 			// The version file is a plain zip entry holding "name=value" lines, read back by
 			// getBiarInfo.
 			outStream.PutNextEntry (new ZipEntry(VERSION_INFO_FILENAME));

@@ -20,5 +20,15 @@ namespace BusinessObjects.Enterprise.Biar
 		DEBUG						= 0x00040000,
 		EXPORT_DEPENDENCIES         = 0x00020000,
 		OUTPUT_IDS                  = 0x00010000,
+
+		// the import wizard's choices, in the free low bits; no engine test reads them
+		Universe					= 0x00000001,
+		Reports						= 0x00000002,
+		Categories					= 0x00000004,
+		Schedules					= 0x00000008,
+		IncludeReportSchedules		= 0x00000010,
+		ReplaceInstances			= 0x00000020,
+		DeployWiz					= 0x00000040,
+		UnicodeSupport				= 0x00000080,
 	}
 }

@@ -134,5 +134,12 @@ namespace BusinessObjects.Enterprise.Biar {
             /// </summary>
             internal const string RIGHTENUM_SUFFIX   = "_RightEnum";
         }
+
+        internal abstract class RightsMapping {
+            protected RightsMapping() {}
+
+            /// <summary>written before the number of a right that the kind's enumeration does not name</summary>
+            internal const string SI_RIGHT_TOKEN_PREFIX = "SI_RIGHT_";
+        }
     }
 }

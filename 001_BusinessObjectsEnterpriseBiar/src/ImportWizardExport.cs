@@ -118,7 +118,7 @@ namespace BusinessObjects.Enterprise.Biar
             // The BIAR path comes from the BIAR key of the connection string.
             m_zipFile = new ZipLib.ZipOutputStream(m_BiarFile);
 
-            BiarOptions options = BiarOptions.Universe | BiarOptions.Reports | BiarOptions.Categories | BiarOptions.Schedules |
+            BiarOptions options = BiarOptions.INCLUDE_FRS_FILES | BiarOptions.Universe | BiarOptions.Reports | BiarOptions.Categories | BiarOptions.Schedules |
                            BiarOptions.IncludeReportSchedules | BiarOptions.ReplaceInstances |
                            BiarOptions.DeployWiz;
 
@@ -129,6 +129,7 @@ namespace BusinessObjects.Enterprise.Biar
                 3,
                 m_zipFile
                 );
+            new BiarEngine(m_infoStore, m_xsdManager).addBiarInfo(m_zipFile, m_exporter.Version);
 
             return true;
         }

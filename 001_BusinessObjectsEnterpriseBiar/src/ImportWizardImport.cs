@@ -4,7 +4,7 @@ using System.Collections;
 using System.Collections.Generic;
 
 using CrystalDecisions.Enterprise;
-using CrystalDecisions.Enterprise.InfoStore;
+using static CrystalDecisions.Enterprise.InfoStore;
 using BusinessObjects.Enterprise.Lib.Collections;
 using BusinessObjects.Foundation.Logging;
 
@@ -364,9 +364,7 @@ namespace BusinessObjects.Enterprise.Biar
 			{
 				foreach(string key in excludeList.Keys)
 				{
-					// Add throws if a parsed exclude repeats a ProgID already added above, which
-					// ends the whole call.
-					restictedProgIDList1.Add(key, null);
+					restictedProgIDList1[key] = null;
 				}
 			}
 

@@ -1,6 +1,5 @@
 using System;
 using BusinessObjects.Enterprise.Lib.Properties;
-using BusinessObjects.Enterprise.Properties.Internal;
 namespace BusinessObjects.Enterprise.Biar
 {
 

@@ -135,8 +135,8 @@ namespace BusinessObjects.Enterprise.Biar
                 {
                     // Each object's header is written right before its body, giving one
                     // header/body pair per exported object.
-                    outputStreamWriter.Write((string)m_xmlHeaderOuts[i]);
-                    outputStreamWriter.Write((string)m_xmlOuts[i]);
+                    outputStreamWriter.Write(m_xmlHeaderOuts[i].ToString());
+                    outputStreamWriter.Write(m_xmlOuts[i].ToString());
                 }
 
                 //write the footer for the common XML to the file
@@ -258,11 +258,11 @@ namespace BusinessObjects.Enterprise.Biar
 
                     try
                     {
+                        //create the XML from the object
+                        generator.Generate();
                         //record in the ids collection that we generated XML for this object
                         if(XMLOptions.isOutputIds(m_options) && ids != null)
                             ids.Add(io.ID);
-                        //create the XML from the object
-                        generator.Generate();
 
                         //save the xml to a stream (string)
                         m_xmlHeaderOuts.Add(generator.XMLHeader);

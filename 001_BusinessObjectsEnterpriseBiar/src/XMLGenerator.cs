@@ -1162,7 +1162,7 @@ namespace BusinessObjects.Enterprise.Biar
                         if (isBitCollection(subPropInfo))
                             generateBitCollectionTag(subPropInfo, propBag);
                         else if (subProp.IsContainer)
-                            generateContainerTag(subPropInfo, propBag);
+                            this.generateContainerTag(subPropInfo, propBag);
                         else
                             generateSimpleTag(subPropInfo, propBag, subProp, false);
                     }
@@ -1684,10 +1684,9 @@ namespace BusinessObjects.Enterprise.Biar
                 else
                     d = Convert.ToDateTime(theValue);
 
-                // The 'Z' is a literal character. The DateTime is not converted to UTC first, so
-                // the time is written exactly as it is stored. For example, 7 Mar 2005 14:05:09
-                // gives "2005-03-07T14:05:09.000Z".
-                return d.ToString("yyyy-MM-dd\\THH:mm:ss.fffZ");
+                // The time is written in UTC, marked by the 'Z'. For example, 7 Mar 2005 14:05:09
+                // UTC gives "2005-03-07T14:05:09.000Z".
+                return d.ToUniversalTime().ToString("yyyy-MM-dd\\THH:mm:ss.fffZ");
             }
             catch (System.Exception)
             {

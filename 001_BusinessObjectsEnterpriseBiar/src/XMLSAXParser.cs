@@ -756,9 +756,9 @@ namespace BusinessObjects.Enterprise.Biar {
         private int HandleFile(PropertyBag parentBag, PropertyBag fileBag)
         {
             // Each file adds SI_FILEn and SI_VALUEn, plus the numFiles entry, so the next file
-            // number is derived from the bag size. An empty bag gives 1. A bag holding SI_FILE1,
-            // SI_VALUE1 and the count gives 3 / 2 + 1 = 2.
-            int count = parentBag.Count;
+            // number is derived from the bag size, less the path. An empty bag gives 1. A bag holding
+            // SI_FILE1, SI_VALUE1 and the count gives 3 / 2 + 1 = 2.
+            int count = parentBag.Count - (parentBag.containsKey(InfoObjectPropertyList.path_i) ? 1 : 0);
             if (count == 0)
                 count = 1;
             else

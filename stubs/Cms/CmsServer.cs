@@ -124,6 +124,9 @@ namespace Cms
                 CmsBag stored = obj.Clone();
                 if ( stored["SI_CUID"] == null )
                     stored["SI_CUID"] = NewCuid();
+                CmsBag parent;
+                if ( stored["SI_PARENTID"] != null && m_objects.TryGetValue( Convert.ToInt32( stored["SI_PARENTID"] ), out parent ) )
+                    stored["SI_PARENT_CUID"] = parent["SI_CUID"];
                 stored["SI_UPDATE_TS"] = DateTime.UtcNow;
                 m_objects[id] = stored;
                 if ( table != null || !m_tables.ContainsKey( id ) )
