@@ -73,7 +73,6 @@ namespace CrystalFileDialogLib
 		object ShowDialog(string userName, string passWord, ref string outUserName, ref string outPassWord);
 	}
 
-	[CoClass(typeof(CRCOMLogonDialogClass))]
 	public interface CRCOMLogonDialog : ISCRComLogonDialog
 	{
 	}
