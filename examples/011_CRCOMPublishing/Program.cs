@@ -145,6 +145,7 @@ namespace CRCOMPublishing
 				dialog.VisibleChanged += delegate { clicked = false; };
 				if (!File.Exists(dialogShot))
 				{
+					dialog.Refresh();
 					Shoot(new Rectangle(dialog.Location, dialog.ClientSize), dialogShot);
 				}
 				ComboBox names = (ComboBox)dialog.Controls["comboBoxUsername"];
