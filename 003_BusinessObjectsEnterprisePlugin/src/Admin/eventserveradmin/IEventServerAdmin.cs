@@ -8,7 +8,7 @@ namespace BusinessObjects.Enterprise.Plugin.Admin.eventserveradmin
 		DateTime LastNotifiedTime{get;}
 	}
 
-	public interface IEventServerAdmin
+	public interface IEventServerAdmin : BusinessObjects.Enterprise.Plugin.Desktop.Server.IServerAdmin
 	{
 		int FilePollTime {get;set;}
 		string Hostname {get;}

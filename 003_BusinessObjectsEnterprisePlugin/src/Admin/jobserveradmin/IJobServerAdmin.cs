@@ -9,7 +9,7 @@ namespace BusinessObjects.Enterprise.Plugin.Admin.jobserveradmin
 		bool Enabled{get;set;}
 	}
 
-	public interface IJobServerAdmin
+	public interface IJobServerAdmin : BusinessObjects.Enterprise.Plugin.Desktop.Server.IServerAdmin
 	{		
 		int MaxJobs{get;set;}
 		string ObjectTypeName{get;}		

@@ -3,7 +3,7 @@ using System.Collections;
 using System.Threading;
 
 using BusinessObjects.Enterprise.Common;
-using BusinessObjects.Enterprise.Exception.SDKException;
+using static BusinessObjects.Enterprise.Exception.SDKException;
 using BusinessObjects.Enterprise.Lib.Collections;
 using BusinessObjects.Enterprise.Lib.Properties;
 using BusinessObjects.Enterprise.Properties;
@@ -234,7 +234,7 @@ namespace BusinessObjects.Enterprise.Plugin.Desktop.Internal
 		}
 
 
-        public IEnumerator GetEnumerator()
+        public override IEnumerator GetEnumerator()
         {
             return new AssociatesIterator(this);
         }

@@ -1,5 +1,5 @@
 using BusinessObjects.Enterprise.OcaFramework.Oca.InfoStore;
-using BusinessObjects.Enterprise.Exception.SDKException;
+using static BusinessObjects.Enterprise.Exception.SDKException;
 using BusinessObjects.Enterprise.Properties;
 
 namespace BusinessObjects.Enterprise.Plugin.Desktop.licensekey

@@ -269,9 +269,9 @@ namespace BusinessObjects.Enterprise.Plugin.Admin.jobserveradmin.Internal {
 				GetPluginObj();
 
 				string key = PropertyBagKey;
-				// The options bag is filled from this raw string, which is always empty here.
-				// PropertyBagKey is computed, but nothing reads it.
-				string rawBag = "";
+				// The options bag is filled from the raw options the job server keeps for this
+				// destination under PropertyBagKey (empty where it keeps none).
+				string rawBag = (string)m_admin.getProperty(key);
 
 				//get ref to destplug-in scheduleoptions property
 				PropertyBag optionsBag = (PropertyBag) m_PluginObj.Properties.Add(BusinessObjects.Enterprise.Properties.Internal.PropertyIds.SI_DEST_SCHEDULEOPTIONS, null, BusinessObjects.Enterprise.Properties.PropertyFlags.Bag).Value;

@@ -89,7 +89,7 @@ namespace BusinessObjects.Enterprise.Plugin.Authentication.Enterprise.Internal
     /// missing or has the wrong type; TrustedAuthenticationEnabled and TrustedPrincipalValidTime
     /// fall back to defaults.
     /// </summary>
-    internal class EnterpriseDesktop : AbstractInfoObject, IsecEnterprise
+    internal class EnterpriseDesktop : AbstractInfoObject, IsecEnterpriseBase
     {
         /// <summary>
         /// The parent ID that Initialize assigns to this object.
@@ -267,9 +267,9 @@ namespace BusinessObjects.Enterprise.Plugin.Authentication.Enterprise.Internal
         {
             set
             {
-                // Rejects null, empty and whitespace-only values. A valid value is not stored by
-                // this setter.
+                // Rejects null, empty and whitespace-only values. A valid value is stored encrypted.
                 if (value == null || value.Trim().Length == 0) throw new SDKException.InvalidArgumentException("value");
+                setProperty(BusinessObjects.Enterprise.Properties.Internal.PropertyIds.SI_SHARED_SECRET, s_encrypter.encrypt(value));
             }
         }
 

@@ -168,7 +168,7 @@ namespace BusinessObjects.Enterprise.Plugin.Desktop.CustomRole.Internal
 			}
 		}
 
-		public System.Collections.IEnumerator GetEnumerator()
+		public override System.Collections.IEnumerator GetEnumerator()
 		{
 			return new IntendedPluginsIterator(this);
 		}

@@ -38,6 +38,22 @@ namespace BusinessObjects.Enterprise.Plugin.Desktop.Event.Internal
 		}
 
 		/// <summary>
+		/// Returns or sets the description of the event.
+		/// </summary>
+		public string Description
+		{
+			get
+			{
+				Property p = (Property) getProperty(PropertyIds.SI_DESCRIPTION);
+				return p == null ? null : p.String;
+			}
+			set
+			{
+				setProp(PropertyIds.SI_DESCRIPTION, (object)value);
+			}
+		}
+
+		/// <summary>
 		/// Returns or sets the type for the event.
 		/// </summary>
 		public int EventType

@@ -1,8 +1,7 @@
 using BusinessObjects.Enterprise.OcaFramework.Oca.InfoStore;
-using BusinessObjects.Enterprise.Exception.SDKException;
+using static BusinessObjects.Enterprise.Exception.SDKException;
 
 
-using BusinessObjects.Enterprise.Plugin.Desktop.Infostore.Plugin;
 
 using BusinessObjects.Enterprise.Plugin.Desktop.Folder.Internal;
 

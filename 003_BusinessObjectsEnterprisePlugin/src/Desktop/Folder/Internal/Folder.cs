@@ -3,7 +3,7 @@ using System;
 using BusinessObjects.Enterprise.Properties;
 using BusinessObjects.Enterprise.Properties.Internal;
 using BusinessObjects.Enterprise.OcaFramework.Oca.InfoStore;
-using BusinessObjects.Enterprise.Exception.SDKException;
+using static BusinessObjects.Enterprise.Exception.SDKException;
 
 using BusinessObjects.Enterprise.Plugin.Desktop.Common.Internal;
 using BusinessObjects.Enterprise.Common.Internal;

@@ -1,10 +1,9 @@
 using System;
-using BusinessObjects.Enterprise.Plugin.Desktop.Infostore.Plugin;
 
 using BusinessObjects.Enterprise.Plugin.Desktop.Folder.Internal;
 
 using BusinessObjects.Enterprise.OcaFramework.Oca.InfoStore;
-using BusinessObjects.Enterprise.Exception.SDKException;
+using static BusinessObjects.Enterprise.Exception.SDKException;
 
 namespace BusinessObjects.Enterprise.Plugin.Desktop.Folder.Internal
 {

@@ -3,14 +3,13 @@ using System;
 using BusinessObjects.Enterprise.Properties;
 using BusinessObjects.Enterprise.Properties.Internal;
 using BusinessObjects.Enterprise.Infostore;
-using BusinessObjects.Enterprise.Exception.SDKException;
+using static BusinessObjects.Enterprise.Exception.SDKException;
 using BusinessObjects.Enterprise.Common.Internal;
 using BusinessObjects.Enterprise.OcaFramework.Oca.InfoStore;
 using BusinessObjects.Enterprise.Files;
 using BusinessObjects.Enterprise.Events.Internal;
 using BusinessObjects.Enterprise.Security.Internal;
 using BusinessObjects.Enterprise.Lib.Services;
-using BusinessObjects.Enterprise.Plugin.Desktop.Infostore.Plugin;
 using BusinessObjects.Enterprise.Infostore.Internal;
 
 

@@ -1,9 +1,8 @@
 using BusinessObjects.Enterprise.Infostore;
 using BusinessObjects.Enterprise.OcaFramework.Oca.InfoStore;
 
-using BusinessObjects.Enterprise.Plugin.Desktop.Infostore.Plugin;
 
-using BusinessObjects.Enterprise.Exception.SDKException;
+using static BusinessObjects.Enterprise.Exception.SDKException;
 
 namespace BusinessObjects.Enterprise.Plugin.Desktop.Hyperlink.Internal
 {	

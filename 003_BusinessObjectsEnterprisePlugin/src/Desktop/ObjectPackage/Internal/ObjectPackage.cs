@@ -4,7 +4,7 @@ using System.Collections;
 using BusinessObjects.Enterprise.Infostore.Internal;
 
 using BusinessObjects.Enterprise.Common;
-using BusinessObjects.Enterprise.Exception.SDKException;
+using static BusinessObjects.Enterprise.Exception.SDKException;
 using BusinessObjects.Enterprise.Infostore;
 using BusinessObjects.Enterprise.Lib.Properties;
 

@@ -5,7 +5,7 @@ using BusinessObjects.Enterprise.Infostore;
 using BusinessObjects.Enterprise.Properties;
 using BusinessObjects.Enterprise.Properties.Internal;
 using BusinessObjects.Enterprise.Data;
-using BusinessObjects.Enterprise.Exception.SDKException;
+using static BusinessObjects.Enterprise.Exception.SDKException;
 
 using BusinessObjects.Enterprise.Plugin.Desktop.Common.Internal;
 

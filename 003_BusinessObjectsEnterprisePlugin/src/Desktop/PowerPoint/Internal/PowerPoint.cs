@@ -1,6 +1,6 @@
 using BusinessObjects.Enterprise.Common.Internal;
 using BusinessObjects.Enterprise.Data;
-using BusinessObjects.Enterprise.Exception.SDKException;
+using static BusinessObjects.Enterprise.Exception.SDKException;
 using BusinessObjects.Enterprise.Files;
 using BusinessObjects.Enterprise.Files.Internal;
 using BusinessObjects.Enterprise.Infostore;

@@ -4,6 +4,7 @@ using BusinessObjects.Enterprise.Common.Internal;
 using BusinessObjects.Enterprise.Infostore;
 using BusinessObjects.Enterprise.Lib.Properties;
 using BusinessObjects.Enterprise.Properties;
+using BusinessObjects.Enterprise.Properties.Internal;
 using BusinessObjects.Foundation.Logging;
 using BusinessObjects.Enterprise.Lib.Collections;
 

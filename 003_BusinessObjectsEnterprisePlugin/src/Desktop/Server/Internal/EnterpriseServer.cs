@@ -420,8 +420,8 @@ namespace BusinessObjects.Enterprise.Plugin.Desktop.Server.Internal
         public ExpectedRunState getExpectedRunState()
         {
             IProperty prop = getProperty(PropertyIds.SI_EXPECTED_RUN_STATE);
-            // Missing property or null value maps to Unknown.
-            return ((ExpectedRunState)((prop != null && prop.Value != null) ? (ExpectedRunState)prop.Value : ExpectedRunState.Unknown));
+            // Missing property or null value maps to Invalid.
+            return ((ExpectedRunState)((prop != null && prop.Value != null) ? (ExpectedRunState)prop.Value : ExpectedRunState.Invalid));
         }
 
         public void setExpectedRunState(ExpectedRunState state)

@@ -2,7 +2,7 @@ using System;
 using System.Globalization;
 
 using BusinessObjects.Enterprise.Common.Internal;
-using BusinessObjects.Enterprise.Exception.SDKException;
+using static BusinessObjects.Enterprise.Exception.SDKException;
 using BusinessObjects.Enterprise.Infostore;
 using BusinessObjects.Enterprise.Infostore.Internal;
 using BusinessObjects.Enterprise.Lib.Properties;
@@ -10,7 +10,6 @@ using BusinessObjects.Enterprise.Lib.Services;
 using BusinessObjects.Enterprise.OcaFramework.Oca.InfoStore;
 using BusinessObjects.Enterprise.Security.Internal;
 
-using BusinessObjects.Enterprise.Plugin.Desktop.Infostore.Plugin;
 
 using BusinessObjects.Enterprise.Properties.Internal;
 
@@ -26,8 +25,8 @@ namespace BusinessObjects.Enterprise.Plugin.Desktop.licensekey.Internal
         /// The stored SI_LANGUAGE integer indexes this array, so its order must not change.
         /// </summary>
         static readonly private CultureInfo[] s_Languages = new CultureInfo[] {
-            new CultureInfo("en"), new CultureInfo("fr"), new CultureInfo("de"), new CultureInfo("es-"),
-            new CultureInfo("it"), new CultureInfo("ja"), new CultureInfo("pt-"), new CultureInfo("zh-CHS"),
+            new CultureInfo("en"), new CultureInfo("fr"), new CultureInfo("de"), new CultureInfo("es"),
+            new CultureInfo("it"), new CultureInfo("ja"), new CultureInfo("pt"), new CultureInfo("zh-CHS"),
             new CultureInfo("zh-CHT"), new CultureInfo("ko"), new CultureInfo("nl"), new CultureInfo("da") };
 
         /// <summary>

@@ -1,6 +1,4 @@
 using BusinessObjects.Enterprise.Plugin.Desktop;
-using BusinessObjects.Enterprise.Plugin.Desktop.Schedule;
-using BusinessObjects.Enterprise.Plugin.Destination.Disk;
 using BusinessObjects.Enterprise.Lib.Properties;
 using BusinessObjects.Enterprise.Security;
 using BusinessObjects.Enterprise.Security.Internal;

@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using BusinessObjects.Enterprise.Lib.Properties;
 using BusinessObjects.Enterprise.Properties.Internal;
+using BusinessObjects.Enterprise.Properties;
 using BusinessObjects.Enterprise.Lib.ErrorHandling;
 using BusinessObjects.Enterprise.Plugin.Destination.Internal;
 

@@ -1,5 +1,5 @@
 using BusinessObjects.Enterprise.Properties.Internal;
-using BusinessObjects.Enterprise.Exception.SDKException;
+using static BusinessObjects.Enterprise.Exception.SDKException;
 
 namespace BusinessObjects.Enterprise.Plugin.Destination.Smtp.Internal
 {

@@ -2,7 +2,7 @@ using System;
 using System.Net.Sockets;
 using System.Collections;
 
-using BusinessObjects.Enterprise.Exception.SDKException;
+using static BusinessObjects.Enterprise.Exception.SDKException;
 using BusinessObjects.Enterprise.Security.Internal;
 using BusinessObjects.Enterprise.Infostore;
 using BusinessObjects.Enterprise.Infostore.Internal;

@@ -1,0 +1,21 @@
+// Stand-in for SDK namespaces that the plug-ins import and take no type from.
+namespace BusinessObjects.Enterprise.Lib.Contracts.Type { internal class NamespaceMarker { } }
+namespace BusinessObjects.Enterprise.Lib.Utils { internal class NamespaceMarker { } }
+namespace BusinessObjects.Enterprise.Lib.ErrorHandling { internal class NamespaceMarker { } }
+namespace BusinessObjects.Enterprise.Lib.Services { internal class NamespaceMarker { } }
+namespace BusinessObjects.Enterprise.Framework.Internal { internal class NamespaceMarker { } }
+namespace BusinessObjects.Enterprise.Platform.Exceptions { internal class NamespaceMarker { } }
+namespace BusinessObjects.Enterprise.Common.Internal { internal class NamespaceMarker { } }
+namespace BusinessObjects.Enterprise.Data { internal class NamespaceMarker { } }
+namespace BusinessObjects.Enterprise.Desktop.Internal { internal class NamespaceMarker { } }
+namespace BusinessObjects.Enterprise.Destination.Internal.Scheduling { internal class NamespaceMarker { } }
+namespace BusinessObjects.Enterprise.Events.Internal { internal class NamespaceMarker { } }
+namespace BusinessObjects.Enterprise.Files.Internal { internal class NamespaceMarker { } }
+namespace BusinessObjects.Enterprise.Infostore.Query { internal class NamespaceMarker { } }
+namespace BusinessObjects.Enterprise.Jobs.Internal { internal class NamespaceMarker { } }
+namespace BusinessObjects.Enterprise.Oca { internal class NamespaceMarker { } }
+namespace BusinessObjects.Enterprise.Util { internal class NamespaceMarker { } }
+namespace BusinessObjects.Enterprise.Plugins.Common.Internal { internal class NamespaceMarker { } }
+namespace BusinessObjects.Enterprise.OcaFramework.Oca.Exceptions { internal class NamespaceMarker { } }
+namespace BusinessObjects.Enterprise.OcaFramework.Oca.InfoStore.Common { internal class NamespaceMarker { } }
+namespace BusinessObjects.Enterprise.Security { internal class NamespaceMarker { } }
