@@ -3,7 +3,7 @@ using System.Text;
 
 namespace BusinessObjects.Enterprise.Providers {
     using System.Web.UI;
-    using CrystalDecisions.Enterprise.InfoStore;
+    using static CrystalDecisions.Enterprise.InfoStore;
     using CrystalDecisions.Enterprise;
     using System.Security.Permissions;
     using System.Runtime.Serialization;

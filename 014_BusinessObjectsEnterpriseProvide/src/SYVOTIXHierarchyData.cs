@@ -1,7 +1,7 @@
 using System;
 using System.Web;
 using BusinessObjects.Enterprise.Providers;
-using CrystalDecisions.Enterprise.InfoStore;
+using static CrystalDecisions.Enterprise.InfoStore;
 using CrystalDecisions.Enterprise;
 using System.Web.UI;
 using System.Runtime.Serialization;
