@@ -21,6 +21,12 @@ namespace Cms
 
         public bool Contains( string name ) { return m_values.ContainsKey( name ); }
 
+        /// <summary>the name as the bag spells it, or null where it has no property of that name</summary>
+        public string NameOf( string name )
+        {
+            return m_names.Find( n => string.Equals( n, name, StringComparison.OrdinalIgnoreCase ) );
+        }
+
         /// <summary>
         /// value of a property, or null where it is missing; a dotted name reaches into nested bags
         /// </summary>
@@ -44,7 +50,7 @@ namespace Cms
 
         public void Set( string name, object value, int flags )
         {
-            string existing = m_names.Find( n => string.Equals( n, name, StringComparison.OrdinalIgnoreCase ) );
+            string existing = NameOf( name );
             if ( existing == null )
                 m_names.Add( name );
             else

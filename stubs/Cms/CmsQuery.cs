@@ -261,14 +261,12 @@ namespace Cms
                     return ( (DateTime)stored ).ToUniversalTime().CompareTo( d );
             }
             double number, value;
-            if ( double.TryParse( literal, NumberStyles.Float, CultureInfo.InvariantCulture, out number )
-                && ( stored == null || TryNumber( stored, out value ) ) )
+            if ( double.TryParse( literal, NumberStyles.Float, CultureInfo.InvariantCulture, out number ) )
             {
                 if ( stored == null )
-                    value = 0;
-                else
-                    TryNumber( stored, out value );
-                return value.CompareTo( number );
+                    return 0.0.CompareTo( number );
+                if ( TryNumber( stored, out value ) )
+                    return value.CompareTo( number );
             }
             if ( stored == null )
                 return -1;
@@ -358,11 +356,7 @@ namespace Cms
                 object v = o[p];
                 if ( v == null )
                     continue;
-                string name = p;
-                foreach ( string n in o.Names )
-                    if ( string.Equals( n, p, StringComparison.OrdinalIgnoreCase ) )
-                        name = n;
-                row.Set( name, v is CmsBag ? ( (CmsBag)v ).Clone() : v, o.GetFlags( p ) );
+                row.Set( o.NameOf( p ) ?? p, v is CmsBag ? ( (CmsBag)v ).Clone() : v, o.GetFlags( p ) );
             }
             return row;
         }

@@ -73,10 +73,7 @@ namespace CrystalDecisions.Enterprise
         internal Property( CmsBag bag, string name )
         {
             m_bag = bag;
-            m_name = name;
-            foreach ( string n in bag.Names )
-                if ( string.Equals( n, name, StringComparison.OrdinalIgnoreCase ) )
-                    m_name = n;
+            m_name = bag.NameOf( name ) ?? name;
         }
 
         public string Name { get { return m_name; } }
