@@ -56,11 +56,11 @@ namespace Cms
                     obj[list] = stored[list];
             if ( obj.Contains( "ADM_NEW_PASSWORD" ) )
             {
-                string old = obj["ADM_OLD_PASSWORD"] as string, password;
-                lock ( s_lock )
-                    if ( old != null && ( !m_passwords.TryGetValue( id, out password ) || password != old ) )
-                        throw new InvalidOperationException( "the old password is not the user's password" );
-                SetPassword( id, (string)obj["ADM_NEW_PASSWORD"] );
+                string old = obj["ADM_OLD_PASSWORD"] as string;
+                if ( old == null )
+                    SetPassword( id, (string)obj["ADM_NEW_PASSWORD"] );
+                else if ( !ChangePassword( id, old, (string)obj["ADM_NEW_PASSWORD"] ) )
+                    throw new InvalidOperationException( "the old password is not the user's password" );
                 obj.Remove( "ADM_NEW_PASSWORD" );
                 obj.Remove( "ADM_OLD_PASSWORD" );
             }

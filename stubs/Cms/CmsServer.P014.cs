@@ -1,5 +1,6 @@
 // Stand-in for the CMS server's system folders that hold each user's favorites folder and inbox, and the roots of the
-// corporate and personal categories; a user made here gets a favorites folder and an inbox, as the CMS gives one.
+// corporate and personal categories (seeded with the other system folders); a user made here gets a favorites folder
+// and an inbox, as the CMS gives one.
 namespace Cms
 {
     public partial class CmsServer
@@ -7,24 +8,9 @@ namespace Cms
         public const int FavoritesFolders = 42, InboxesFolder = 43, CorporateCategoriesFolder = 44, PersonalCategoriesFolder = 45;
         public const string CorporateCategoriesCuid = "AVbo7Gj3cQ1Ln8sZt4oN5Xw", PersonalCategoriesCuid = "AUpQe2Hr6kT0Wd9yMb3Fj1c";
 
-        /// <summary>adds the folders above where they are missing</summary>
-        public void SeedUserFolderRoots()
-        {
-            lock ( s_lock )
-            {
-                if ( m_objects.ContainsKey( FavoritesFolders ) )
-                    return;
-                Seed( FavoritesFolders, "Favorites", "Folder", 4, SystemObjects );
-                Seed( InboxesFolder, "Inboxes", "Folder", 4, SystemObjects );
-                Seed( CorporateCategoriesFolder, "Categories", "Folder", 4, InfoObjects )["SI_CUID"] = CorporateCategoriesCuid;
-                Seed( PersonalCategoriesFolder, "Personal Categories", "Folder", 4, InfoObjects )["SI_CUID"] = PersonalCategoriesCuid;
-            }
-        }
-
         /// <summary>a user, with a favorites folder and an inbox named after it</summary>
         public CmsBag NewUserWithFolders( string name, string password )
         {
-            SeedUserFolderRoots();
             CmsBag user = NewUser( name, password );
             foreach ( string kind in new[] { "FavoritesFolder", "Inbox" } )
             {

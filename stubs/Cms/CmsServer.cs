@@ -67,6 +67,10 @@ namespace Cms
             Seed( ProgramsFolder, "Programs", "Folder", 4, SystemObjects );
             Seed( DestinationsFolder, "Destinations", "Folder", 4, SystemObjects );
             Seed( ConnectionsFolder, "Connections", "Folder", 4, SystemObjects );
+            Seed( FavoritesFolders, "Favorites", "Folder", 4, SystemObjects );
+            Seed( InboxesFolder, "Inboxes", "Folder", 4, SystemObjects );
+            Seed( CorporateCategoriesFolder, "Categories", "Folder", 4, InfoObjects )["SI_CUID"] = CorporateCategoriesCuid;
+            Seed( PersonalCategoriesFolder, "Personal Categories", "Folder", 4, InfoObjects )["SI_CUID"] = PersonalCategoriesCuid;
             Seed( EveryoneId, "Everyone", "UserGroup", GroupsFolder, SystemObjects );
             Seed( AdministratorId, "Administrator", "User", UsersFolder, SystemObjects );
             m_passwords[AdministratorId] = "";
@@ -174,18 +178,37 @@ namespace Cms
                 if ( !m_objects.TryGetValue( id, out o ) )
                     return;
                 CmsBag files = o.Bag( "SI_FILES" );
-                int n = files["SI_NUM_FILES"] == null ? 0 : Convert.ToInt32( files["SI_NUM_FILES"] );
                 int index = 0;
-                for ( int i = 1; i <= n; i++ )
+                for ( int i = 1; i <= FileCount( o ); i++ )
                     if ( string.Equals( (string)files["SI_FILE" + i], name, StringComparison.OrdinalIgnoreCase ) )
                         index = i;
-                if ( index == 0 )
-                    index = ++n;
-                files["SI_NUM_FILES"] = n;
-                files["SI_FILE" + index] = name;
-                files["SI_VALUE" + index] = content.Length;
-                files["SI_PATH"] = "frs://Input/" + id;
+                ListFile( o, index, name, content.Length );
             }
+        }
+
+        /// <summary>how many files an object's SI_FILES lists</summary>
+        public static int FileCount( CmsBag obj )
+        {
+            CmsBag files = obj["SI_FILES"] as CmsBag;
+            return files == null || files["SI_NUM_FILES"] == null ? 0 : Convert.ToInt32( files["SI_NUM_FILES"] );
+        }
+
+        /// <summary>
+        /// lists a file in an object's SI_FILES at a 1-based position, or after the others where the position is 0,
+        /// and gives its position
+        /// </summary>
+        public static int ListFile( CmsBag obj, int index, string name, int size )
+        {
+            CmsBag files = obj.Bag( "SI_FILES" );
+            int n = FileCount( obj );
+            if ( index == 0 )
+                index = ++n;
+            files["SI_NUM_FILES"] = n;
+            files["SI_FILE" + index] = name;
+            files["SI_VALUE" + index] = size;
+            if ( files["SI_PATH"] == null )
+                files["SI_PATH"] = "frs://Input/" + obj["SI_ID"];
+            return index;
         }
 
         /// <summary>the content of an object's file, or null where it has none of that name</summary>
@@ -210,6 +233,19 @@ namespace Cms
         }
 
         public void SetPassword( int userId, string password ) { lock ( s_lock ) m_passwords[userId] = password ?? ""; }
+
+        /// <summary>sets a new password where the old one given is the user's stored one; false otherwise</summary>
+        public bool ChangePassword( int userId, string oldPassword, string newPassword )
+        {
+            lock ( s_lock )
+            {
+                string stored;
+                if ( !m_passwords.TryGetValue( userId, out stored ) || stored != ( oldPassword ?? "" ) )
+                    return false;
+                m_passwords[userId] = newPassword ?? "";
+                return true;
+            }
+        }
 
         /// <summary>the id of the user whose stored password is the one given, or 0</summary>
         public int Logon( string userName, string password )

@@ -23,7 +23,7 @@ namespace CrystalDecisions.Enterprise
 
         internal string PathOf( string name ) { return System.IO.Path.Combine( CmsServer.Instance.FileFolder( m_object.ID ), name ); }
 
-        public int Count { get { return List["SI_NUM_FILES"] == null ? 0 : Convert.ToInt32( List["SI_NUM_FILES"] ); } }
+        public int Count { get { return CmsServer.FileCount( m_object.Record ); } }
 
         /// <summary>the file at a 1-based position</summary>
         public File this[int index]
@@ -45,13 +45,7 @@ namespace CrystalDecisions.Enterprise
             string local = source as string;
             string name = options != null && options.DestFileName != null ? options.DestFileName
                 : local != null ? System.IO.Path.GetFileName( local ) : "file" + ( Count + 1 );
-            int n = Count + 1;
-            List["SI_NUM_FILES"] = n;
-            List["SI_FILE" + n] = name;
-            List["SI_VALUE" + n] = 0;
-            if ( List["SI_PATH"] == null )
-                List["SI_PATH"] = "frs://Input/" + m_object.ID;
-            File file = new File( this, n );
+            File file = new File( this, CmsServer.ListFile( m_object.Record, 0, name, 0 ) );
             file.Write( local != null ? System.IO.File.ReadAllBytes( local ) : new byte[0], false );
             return file;
         }

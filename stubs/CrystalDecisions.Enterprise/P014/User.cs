@@ -17,9 +17,8 @@ namespace CrystalDecisions.Enterprise.Desktop
         /// <summary>changes the user's password; the old one must be the stored one</summary>
         public void ChangePassword( string oldPassword, string newPassword )
         {
-            if ( CmsServer.Instance.Logon( (string)CmsServer.Instance.Get( ID )["SI_NAME"], oldPassword ) != ID )
+            if ( !CmsServer.Instance.ChangePassword( ID, oldPassword, newPassword ) )
                 throw new COMException( "The old password is not valid.", unchecked( (int)0x80042a03 ) );
-            CmsServer.Instance.SetPassword( ID, newPassword );
         }
     }
 }
