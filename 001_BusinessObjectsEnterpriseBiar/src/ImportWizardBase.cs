@@ -70,9 +70,9 @@ namespace BusinessObjects.Enterprise.Biar
 
         private static string ExtractLogonPart(string fullStr, string parameter)
         {
-            // Matches the first occurrence anywhere, case-sensitive, so a key that appears inside
-            // another key or value is also found.
-            int iStart = fullStr.IndexOf(parameter);
+            // Matches a whole key only, case-sensitive: the key follows the start or a semicolon
+            // and is followed by '='.
+            int iStart = (";" + fullStr).IndexOf(";" + parameter + "=");
             if (iStart >= 0)
             {
                 int iEquals = fullStr.IndexOf('=', iStart);

@@ -2061,12 +2061,12 @@ namespace BusinessObjects.Enterprise.Biar
             catch (XSDException.XSDNotFoundException)
             {
                 getPluginMetaData("InfoObject"); //check whether the whole set of xsds loaded is valid
-                res = m_defnSpace.GetType("GenericInfoObject");//For both cases return the generic infoobject.
+                res = m_defnSpace.GetType(QualifiedName.ToString(m_defnSpace.GetPrefixForXSD(m_defnSpace.GetPluginXSD("InfoObject")), Constants.Type.GENERIC_INFOOBJECT));//For both cases return the generic infoobject.
             }
             catch (XSDException.UnknownKindException)
             {
                 getPluginMetaData("InfoObject"); //check whether the whole set of xsds loaded is valid
-                res = m_defnSpace.GetType("GenericInfoObject");//For both cases return the generic infoobject.
+                res = m_defnSpace.GetType(QualifiedName.ToString(m_defnSpace.GetPrefixForXSD(m_defnSpace.GetPluginXSD("InfoObject")), Constants.Type.GENERIC_INFOOBJECT));//For both cases return the generic infoobject.
             }
             return res;
         }

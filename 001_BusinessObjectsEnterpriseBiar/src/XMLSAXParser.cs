@@ -1031,7 +1031,7 @@ namespace BusinessObjects.Enterprise.Biar {
             {
                 LOG.Warn("Could not find plug-in type: " + xsiType + '.');
                 // Couldn't get the XSD for the plugin.. try to get it from what we know
-                output = m_defnSpace.GetType("GenericInfoObject");
+                output = m_defnSpace.GetType(QualifiedName.ToString(m_ioPrefix, Constants.Type.GENERIC_INFOOBJECT));
             }
             return output;
         }

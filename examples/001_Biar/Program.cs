@@ -10,8 +10,9 @@ using CrystalDecisions.Enterprise;
 namespace Biar.Example
 {
     /// <summary>
-    /// The host's part of an archive export and import: logs on, makes a folder with two documents, exports them to a
-    /// BIAR, imports it back under another folder and commits, then imports a changed and a missing archive.
+    /// The host's part of an archive export and import: logs on, makes a folder with three documents (one of a kind
+    /// with no schema of its own), exports them to a BIAR, imports it back under another folder and commits, then
+    /// imports a changed and a missing archive.
     /// With the argument "wizard" it does the import wizard's part instead (Wizard.cs).
     /// </summary>
     static class Program
@@ -45,6 +46,7 @@ namespace Biar.Example
             System.IO.File.WriteAllText( upload, "Q1 revenue: 1,250 & rising <fast>" );
             q1.Files.Add( upload, 1, new FileOpOptionalInfo() );
             InfoObject q2 = NewObject( source, "Txt", "Q2 plan", sales.ID, sales.CUID );
+            InfoObject budget = NewObject( source, "Excel", "Budget", sales.ID, sales.CUID );
             infoStore.Commit( source );
 
             // export Sales and its documents
@@ -60,7 +62,7 @@ namespace Biar.Example
             Console.WriteLine( "Archive version: " + engine.getBiarInfo( biar ).Version );
 
             // the objects leave this CMS, as on a CMS that never held them; the archive goes under another folder
-            foreach ( InfoObject o in new[] { q1, q2, sales, projects } )
+            foreach ( InfoObject o in new[] { q1, q2, budget, sales, projects } )
                 CmsServer.Instance.Delete( o.ID );
             InfoObjects target = infoStore.NewInfoObjectCollection();
             InfoObject restored = NewObject( target, "Folder", "Restored", CmsServer.RootFolder, CmsServer.RootFolderCuid );

@@ -62,6 +62,7 @@ namespace Biar.Example
             Print( "Contents of Sales but folders", source.GetObjects( "CrystalEnterprise.FolderContents", false, sales.ID,
                 "SI_PROGID != CrystalEnterprise.Folder", collector ) );
             Print( "Restricted to the CUID of Q1", source.GetObjects( "CrystalEnterprise.Txt", true, -1, "SI_CUID = '" + q1.CUID + "'", collector ) );
+            Print( "Restricted to the parent CUID of Sales", source.GetObjects( "CrystalEnterprise.Txt", true, -1, "SI_PARENT_CUID = '" + sales.CUID + "'", collector ) );
             int reports, shortcuts, objects;
             source.get_NumObjectsInFolder( sales.ID, null, out reports, out shortcuts );
             source.get_NumObjectsInFolderFromTable( 0, sales.ID, null, out objects );

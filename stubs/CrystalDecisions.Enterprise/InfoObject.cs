@@ -97,14 +97,7 @@ namespace CrystalDecisions.Enterprise
             set { m_record["SI_PARENTID"] = value; }
         }
 
-        public string ParentCUID
-        {
-            get
-            {
-                CmsBag parent = CmsServer.Instance.Get( ParentID );
-                return parent == null ? null : (string)parent["SI_CUID"];
-            }
-        }
+        public string ParentCUID { get { return (string)m_record["SI_PARENT_CUID"]; } }
 
         public bool Instance { get { return m_record["SI_INSTANCE"] is bool && (bool)m_record["SI_INSTANCE"]; } }
 

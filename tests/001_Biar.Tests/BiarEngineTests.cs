@@ -131,14 +131,21 @@ public class BiarEngineTests
     }
 
     [Fact]
-    public void ReportsOnlyTheIdsOfObjectsItExported()
+    public void ExportsAKindWithoutASchemaAsAGenericObjectAndImportsItBackWithItsKind()
     {
         InfoObject outer;
         InfoObjects tree = TestCms.Tree( out outer );
-        InfoObject sheet = TestCms.Add( tree, "Spreadsheet", "No plug-in", outer );
-        Set ids = TestCms.Engine.ExportToXML( tree, TestCms.NewPath( ".biar" ), Full );
-        Assert.Equal( 3, ids.Count );
-        Assert.False( ids.Contains( sheet.ID ) );
+        InfoObject sheet = TestCms.Add( tree, "Spreadsheet", "No plug-in", tree[1] );
+        string biar = TestCms.NewPath( ".biar" );
+        Set ids = TestCms.Engine.ExportToXML( tree, biar, Full );
+        Assert.True( ids.Contains( sheet.ID ) );
+        TestCms.Forget( tree, outer );
+
+        BiarEngine.ImportResult result = TestCms.Engine.ImportFromXML( biar, CeSecurityCUID.RootFolder.ROOT_FOLDER, null, Full );
+        TestCms.Store.Commit( result.Objects );
+        global::Cms.CmsBag stored = CmsServer.Instance.Get( result.Objects[sheet.CUID].ID );
+        Assert.Equal( new object[] { "Spreadsheet", "No plug-in", result.Objects[tree[1].CUID].ID },
+            new[] { stored["SI_KIND"], stored["SI_NAME"], stored["SI_PARENTID"] } );
     }
 
     [Fact]

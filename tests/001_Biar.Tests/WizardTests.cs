@@ -90,5 +90,24 @@ public class WizardTests
         Assert.Equal( new[] { "Q2" }, Titles( source.GetObjects( "CrystalEnterprise.Txt", true, -1, "SI_CUID = '" + tree[3].CUID + "'", new Collector() ) ) );
         Assert.Equal( new[] { "Q1", "Q2" }, Titles( source.GetObjects( "CrystalEnterprise.FolderContents", true, tree[1].ID,
             "SI_PROGID != CrystalEnterprise.Folder", new Collector() ) ) );
+
+        // on a CMS that does not hold the folder, the parent is known by the archived CUID alone
+        global::Cms.CmsServer.Instance.Delete( tree[1].ID );
+        Assert.Equal( new[] { "Q1", "Q2" }, Titles( source.GetObjects( "CrystalEnterprise.Txt", true, -1, "SI_PARENT_CUID = '" + tree[1].CUID + "'", new Collector() ) ) );
+    }
+
+    [Fact]
+    public void ALogonKeyIsFoundOnlyAsAWholeKey()
+    {
+        InfoObject outer;
+        InfoObjects tree = TestCms.Tree( out outer );
+        string biar = TestCms.NewPath( ".biar" );
+        CeEnterpriseVersion version = CeEnterpriseVersion.cmsBI20000;
+        ImportWizardExport target = new ImportWizardExport();
+        Assert.True( target.Logon( "APS=BIARHOST;USER=Administrator;PWD=;BIAR=" + biar, ref version ) );
+        target.Add( tree.Interface );
+        target.Export( CeExportMode.ceExportDefault, new Listener() );
+        target.Add( null );
+        Assert.True( System.IO.File.Exists( biar ) );
     }
 }
