@@ -137,11 +137,26 @@ static partial class Program
         Console.WriteLine( "file server: root {0}, idle {1} s, {2:0.0}% of the disk free", frsAdmin.RootDirectory, frsAdmin.MaxIdleTime, 100 * frsAdmin.AvailableDiskSpace / frsAdmin.TotalDiskSpace );
         foreach ( IFRSAdminFile f in frsAdmin.ListActiveFiles )
             Console.WriteLine( "  active file {0}: {1} readers, {2} writers", f.Filename, f.Readers, f.Writers );
-        Refused( "file server root directory change", () => frsAdmin.RootDirectory = "/tmp" );
+        frsAdmin.RootDirectory = Path.Combine( Cms.CmsServer.Instance.FileStore, "frs" );
+        frsAdmin.MaxIdleTimeUpdate = 900;
+        frsAdmin.commit();
+        frsAdmin = (IFileServerAdmin)( (IServer)Load( ( (IInfoObject)frs ).ID ) ).ServerAdmin;
+        Console.WriteLine( "file server after the change: root {0}, idle {1} s", frsAdmin.RootDirectory, frsAdmin.MaxIdleTime );
         IJobServerAdmin jobAdmin = (IJobServerAdmin)( (IServer)Load( ( (IInfoObject)jobs ).ID ) ).ServerAdmin;
         Console.WriteLine( "job server: max jobs {0}, current {1}, total {2}", jobAdmin.MaxJobs, jobAdmin.CurrentJobs, jobAdmin.TotalJobs );
         foreach ( IJobServerDestination d in jobAdmin.getDestinations( s_store ) )
-            Console.WriteLine( "  destination {0}: {1}", d.Name, Describe( d.PluginInterface ) );
+            Console.WriteLine( "  destination {0}: {1}, enabled {2}", d.Name, Describe( d.PluginInterface ), d.Enabled );
+        // the job server's settings and its FTP destination, changed and committed, are what the next read gives
+        jobAdmin.MaxJobs = 8;
+        jobAdmin.TempDir = Path.Combine( Path.GetTempPath(), "jobs" );
+        IJobServerDestination ftpDestination = jobAdmin.getDestinations( s_store )[1];
+        ( (IFtpOptions)ftpDestination.PluginInterface ).Port = 990;
+        ftpDestination.Enabled = true;
+        jobAdmin.commit();
+        jobAdmin = (IJobServerAdmin)( (IServer)Load( ( (IInfoObject)jobs ).ID ) ).ServerAdmin;
+        ftpDestination = jobAdmin.getDestinations( s_store )[1];
+        Console.WriteLine( "job server after the change: max jobs {0}, temp {1}, destination {2}: {3}, enabled {4}", jobAdmin.MaxJobs, jobAdmin.TempDir,
+            ftpDestination.Name, Describe( ftpDestination.PluginInterface ), ftpDestination.Enabled );
 
         // 6 auditing, per server kind: a switch set and committed is what the next read gives
         IServer loadedCms = (IServer)Load( ( (IInfoObject)cms ).ID );

@@ -70,14 +70,19 @@ public class ServerPluginTests
     }
 
     [Fact]
-    public void FileServerAdminGivesItsSettingsAndActiveFiles()
+    public void FileServerAdminGivesItsSettingsAndActiveFilesAndSavesItsSettings()
     {
-        IFileServerAdmin admin = (IFileServerAdmin)Server( "fileserver", "FileServerAdmin", new object[] { "FRSRootDirectory", "/frs" },
-            new object[] { "FRSListActiveFiles", List( "FRSFileList", "FileList", new object[] { "Name", "a.rpt", "NumReader", 1, "NumWriter", 2 } ) } ).ServerAdmin;
+        IServer server = Server( "fileserver", "FileServerAdmin", new object[] { "FRSRootDirectory", "/frs" },
+            new object[] { "FRSListActiveFiles", List( "FRSFileList", "FileList", new object[] { "Name", "a.rpt", "NumReader", 1, "NumWriter", 2 } ) } );
+        IFileServerAdmin admin = (IFileServerAdmin)server.ServerAdmin;
         Assert.Equal( "/frs", admin.RootDirectory );
         IFRSAdminFile file = Assert.Single( admin.ListActiveFiles );
         Assert.Equal( new object[] { "a.rpt", 1, 2 }, new object[] { file.Filename, file.Readers, file.Writers } );
-        Assert.Throws<SystemException>( () => admin.RootDirectory = "/other" );
+        admin.RootDirectory = "/other";
+        admin.MaxIdleTimeUpdate = 900;
+        admin.commit();
+        IFileServerAdmin saved = (IFileServerAdmin)Platform.Reload<IServer>( server ).ServerAdmin;
+        Assert.Equal( new object[] { "/other", 900 }, new object[] { saved.RootDirectory, saved.MaxIdleTime } );
     }
 
     [Fact]
@@ -91,19 +96,31 @@ public class ServerPluginTests
     }
 
     [Fact]
-    public void JobServerAdminGivesItsDestinationsWithTheOptionsItKeeps()
+    public void JobServerAdminGivesItsDestinationsWithTheOptionsItKeepsAndSavesWhatIsChanged()
     {
         IDestinationPlugin smtp = Platform.Create<IDestinationPlugin>( "CrystalEnterprise.Smtp", 29, "CrystalEnterprise.Smtp" );
         ( (ISmtpOptions)smtp.ScheduleOptions ).Subject = "Sales";
         ObURL key = new ObURL { ClassName = "JSDPB" };
         key.Properties.SetProperty( "m_name", "CrystalEnterprise.Smtp" );
         string options = (string)new WireOb2Packer().pack( ( (PropertyBag)smtp.Properties ).GetPropertyBag( PropertyIds.SI_DEST_SCHEDULEOPTIONS ), -1, -1, false );
-        IJobServerAdmin admin = (IJobServerAdmin)Server( "jobserver", "JobServerAdmin", new object[] { key.ToString(), options }, new object[] {
-            "ISPROP_DEST_LIST", List( "JSDL", "m_list", new object[] { ObURLPacker.CLASS_NAME, "JSDR", "m_name", "CrystalEnterprise.Smtp" } ) } ).ServerAdmin;
+        IServer server = Server( "jobserver", "JobServerAdmin", new object[] { key.ToString(), options }, new object[] {
+            "ISPROP_DEST_LIST", List( "JSDL", "m_list", new object[] { ObURLPacker.CLASS_NAME, "JSDR", "m_name", "CrystalEnterprise.Smtp" } ) } );
+        IJobServerAdmin admin = (IJobServerAdmin)server.ServerAdmin;
         IJobServerDestination destination = Assert.Single( admin.getDestinations( Platform.Store ) );
         Assert.Equal( "CrystalEnterprise.Smtp", destination.Name );
-        Assert.Equal( "Sales", ( (ISmtpOptions)destination.PluginInterface ).Subject );
+        ISmtpOptions smtpOptions = (ISmtpOptions)destination.PluginInterface;
+        Assert.Equal( "Sales", smtpOptions.Subject );
         Assert.False( destination.Enabled );
+
+        smtpOptions.Subject = "Sales Q2";
+        destination.Enabled = true;
+        admin.MaxJobs = 8;
+        admin.TempDir = "/scratch";
+        admin.commit();
+        IJobServerAdmin saved = (IJobServerAdmin)Platform.Reload<IServer>( server ).ServerAdmin;
+        IJobServerDestination savedDestination = Assert.Single( saved.getDestinations( Platform.Store ) );
+        Assert.Equal( new object[] { 8, "/scratch", "Sales Q2", true },
+            new object[] { saved.MaxJobs, saved.TempDir, ( (ISmtpOptions)savedDestination.PluginInterface ).Subject, savedDestination.Enabled } );
     }
 
     [Fact]

@@ -44,8 +44,7 @@ namespace BusinessObjects.Enterprise.Plugin.Admin.FileServerAdmin.Internal {
 				return getStringProp(FileServerAdminConstants.PROP_FRSROOTDIR);
 			}
 			set {
-				// The setter always throws, so the root directory is read-only through this class.
-				throw new SystemException ();
+				ServiceAdmin.setProperty(FileServerAdminConstants.PROP_FRSROOTDIR, value);
 			}
 		}
 
@@ -59,12 +58,11 @@ namespace BusinessObjects.Enterprise.Plugin.Admin.FileServerAdmin.Internal {
 		/// <seealso cref="WeltaRen.FileServerAdmin.IFileServerAdmin.MaxIdleTimeUpdate"/>
 		public int MaxIdleTimeUpdate {
 			get {		
-				// Reads the same FRSMaxIdleTime property as MaxIdleTime. The setter always throws,
-				// so this value cannot be changed here.
+				// Reads and sets the same FRSMaxIdleTime property as MaxIdleTime.
 				return getIntProp(FileServerAdminConstants.PROP_FRSMAXIDLETIME);
 			}
 			set {		
-				throw new SystemException ();
+				ServiceAdmin.setProperty(FileServerAdminConstants.PROP_FRSMAXIDLETIME, value);
 			}
 		}
 

@@ -55,9 +55,7 @@ namespace BusinessObjects.Enterprise.Plugin.Admin.jobserveradmin.Internal {
 				return getIntProp(JobServerAdminConstants.ISPROP_IPROC_MAXJOBS);
 			}
 			set {
-				// The setter always throws, so the maximum job count is read-only through this
-				// class.
-				throw new SystemException();
+				ServiceAdmin.setProperty(JobServerAdminConstants.ISPROP_IPROC_MAXJOBS, value);
 			}
 		}
 
@@ -102,8 +100,7 @@ namespace BusinessObjects.Enterprise.Plugin.Admin.jobserveradmin.Internal {
 				return getStringProp(JobServerAdminConstants.ISPROP_OPROC_TMPDIR);
 			}
 			set {
-				// The setter always throws, so the temporary directory is read-only here.
-				throw new SystemException();
+				ServiceAdmin.setProperty(JobServerAdminConstants.ISPROP_OPROC_TMPDIR, value);
 			}
 		}
 
@@ -289,7 +286,7 @@ namespace BusinessObjects.Enterprise.Plugin.Admin.jobserveradmin.Internal {
 		public bool Enabled {
 			get {
 				string key = EnabledKey;
-				object value = null;
+				object value = m_admin.getProperty(key);
 
 				return value != null ? (bool) value : false; 
 			}
@@ -297,9 +294,9 @@ namespace BusinessObjects.Enterprise.Plugin.Admin.jobserveradmin.Internal {
 				CheckRight();
 
 				string key = EnabledKey;
-				object val2 = true;
+				object val2 = value;
 
-				throw new SystemException ();
+				m_admin.setProperty(key, val2);
 			}
 		}
 		
@@ -389,12 +386,12 @@ namespace BusinessObjects.Enterprise.Plugin.Admin.jobserveradmin.Internal {
 				throw new SDKRuntimeException.UnexpectedException();
 
 			IBagPacker packer = new WireOb2Packer();
-			// Packs the current options bag with the default masks. Both the raw string and the
-			// key are computed before the throw below.
+			// Packs the current options bag with the default masks and sets the raw string on the
+			// service admin under PropertyBagKey, where PluginInterface reads it.
 			string rawBag = (string) packer.pack(optionsBag, IBagPacker_Fields.DEFAULT_MASK, IBagPacker_Fields.DEFAULT_MASK, false);
 
 			string key = PropertyBagKey; 
-			throw new SystemException();
+			m_admin.setProperty(key, rawBag);
 		}
 	}
 #endregion JobServerDestination
