@@ -42,7 +42,7 @@ namespace CR_COM_Publishing
 								// because of them.
 								RegistryKey regKey = Registry.CurrentUser.CreateSubKey(LogonDialog.keyName);
 								string usedUsername = dlg.usedUsernames;
-								if (dlg.usedUsernames.IndexOf(dlg.getUsername()) < 0)
+								if ((";" + dlg.usedUsernames).IndexOf(";" + dlg.getUsername() + ";") < 0)
 								{
 									// Names are stored ';'-terminated, for example "ann;bob;".
 									usedUsername += dlg.getUsername() + ";";

@@ -145,8 +145,12 @@ namespace CRCOMPublishing
 				dialog.VisibleChanged += delegate { clicked = false; };
 				if (!File.Exists(dialogShot))
 				{
-					dialog.Refresh();
-					Shoot(new Rectangle(dialog.Location, dialog.ClientSize), dialogShot);
+					// Mono paints the labels, boxes and buttons some time after the dialog shows: let it paint first
+					for (DateTime until = DateTime.Now.AddSeconds(2); DateTime.Now < until; System.Threading.Thread.Sleep(50))
+					{
+						Application.DoEvents();
+					}
+					Shoot(dialog.RectangleToScreen(dialog.ClientRectangle), dialogShot);
 				}
 				ComboBox names = (ComboBox)dialog.Controls["comboBoxUsername"];
 				Console.WriteLine("  dialog at " + dialog.Location + ", user name shown: '" + names.Text + "', names listed: " + string.Join(" ", names.Items.Cast<string>())

@@ -15,6 +15,7 @@ public class PublishingTests : IDisposable, ISFileDialogUserPageListener
 	readonly string root = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString());
 	readonly PublishingServer server;
 	readonly List<string> events = new List<string>();
+	string userName = "ann";
 
 	public PublishingTests()
 	{
@@ -35,8 +36,8 @@ public class PublishingTests : IDisposable, ISFileDialogUserPageListener
 	}
 
 	/// <summary>
-	/// Plays the user while the windows are up: types each password in turn into the logon dialog and
-	/// presses OK, and closes the message box of a failed logon.
+	/// Plays the user while the windows are up: types the user name and each password in turn into the logon
+	/// dialog and presses OK, and closes the message box of a failed logon.
 	/// </summary>
 	Timer User(params string[] passwords)
 	{
@@ -55,7 +56,7 @@ public class PublishingTests : IDisposable, ISFileDialogUserPageListener
 			{
 				typed = true;
 				dialog.VisibleChanged += delegate { typed = false; };
-				dialog.Controls["comboBoxUsername"].Text = "ann";
+				dialog.Controls["comboBoxUsername"].Text = userName;
 				dialog.Controls["passwordBox"].Text = left.Dequeue();
 				((Button)dialog.Controls["loginButton"]).PerformClick();
 			}
@@ -78,6 +79,25 @@ public class PublishingTests : IDisposable, ISFileDialogUserPageListener
 		Assert.Equal("ann", user);
 		Assert.Equal("secret", password);
 		Assert.Equal("ann;", Registry.CurrentUser.OpenSubKey(LogonDialog.keyName).GetValue(LogonDialog.usedUsernameValueName));
+	}
+
+	[Fact]
+	public void RemembersEachNameOnceEvenWhenItIsPartOfARememberedOne()
+	{
+		server.AddUser("maria", "pw", "Maria", "Silva", @"\Shared");
+		server.AddUser("kofi", "pw", "Kofi", "Mensah", @"\Shared");
+		RegistryKey key = Registry.CurrentUser.CreateSubKey(LogonDialog.keyName);
+		key.SetValue(LogonDialog.usedUsernameValueName, "kofi;mariana;");
+		foreach (string name in new[] { "maria", "kofi" })
+		{
+			userName = name;
+			string user = null, password = null;
+			using (User("pw"))
+			{
+				Assert.IsType<CR_COM_Session>(new CR_COM_LogonDialog().ShowDialog("", "", ref user, ref password));
+			}
+		}
+		Assert.Equal("kofi;mariana;maria;", key.GetValue(LogonDialog.usedUsernameValueName));
 	}
 
 	[Fact]
