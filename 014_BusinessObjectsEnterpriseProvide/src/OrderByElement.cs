@@ -51,7 +51,7 @@ namespace BusinessObjects.Enterprise.Providers
             {
                 DateTime dt = (DateTime)var;
                 dt = dt.ToUniversalTime();
-                return dt.ToString("yyyy MM dd HH mm ss SSS");
+                return dt.ToString("yyyy MM dd HH mm ss fff");
             }
             else if (var is Boolean)
             {

@@ -216,7 +216,8 @@ namespace BusinessObjects.Enterprise.Providers
                 new StringBuilder( m_whereClause );
             if( strQueryClause.Length > 0 )
             {
-                strQueryClause.Append( " AND " );
+                // bracketed, so that an OR in the query's own clause does not reach past the paging filters
+                strQueryClause.Insert( 0, "(" ).Append( ") AND " );
             }
 
             strQueryClause.Append( "(" );

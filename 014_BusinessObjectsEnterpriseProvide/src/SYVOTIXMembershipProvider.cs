@@ -262,7 +262,7 @@ namespace BusinessObjects.Enterprise.Providers
             {
                 InfoX infoStore = this.InfoStore;
                 InfoObjects infos = infoStore.Query("select SI_ID from ci_systemobjects where si_name='"
-                    + Utilities.EscapeQueryString(username, true, false)
+                    + Utilities.EscapeQueryString(username, false, false)
                     + "' AND si_kind='User'");
                 if (infos == null || infos.Count < 1)
                     throw new ArgumentException(ResourceMgr.GetString("IDS_ERR_USER_NOT_EXISTS"));
@@ -287,7 +287,7 @@ namespace BusinessObjects.Enterprise.Providers
         {
             InfoX infoStore = this.InfoStore;
             String query = "select SI_ID, SI_NAME, SI_CREATION_TIME, si_lastlogontime,SI_EMAIL_ADDRESS ";
-            query += " from ci_systemobjects where si_name='" + Utilities.EscapeQueryString(username, true, false)
+            query += " from ci_systemobjects where si_name='" + Utilities.EscapeQueryString(username, false, false)
                 + "' AND si_kind='User'";
             InfoObjects infos = infoStore.Query(query);
             if (infos == null || infos.Count < 1)

@@ -141,6 +141,9 @@ namespace ProvidersSite
             Add( "CrystalReport", name, (int)CmsServer.Instance.Query( "SELECT SI_ID FROM CI_INFOOBJECTS WHERE SI_NAME = 'Sales'" ).Rows[0]["SI_ID"] );
         }
 
+        /// <summary>adds a user with a favorites folder and an inbox, as an administrator of the CMS would</summary>
+        public void AddUser( string name, string password ) { CmsServer.Instance.NewUserWithFolders( name, password ); }
+
         /// <summary>
         /// users alice, bob, carla, dana and maria (each with a favorites folder and an inbox), folders with reports
         /// under the root folder, and a corporate category with a sub-category and documents filed in it; returns a

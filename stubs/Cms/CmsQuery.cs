@@ -247,7 +247,7 @@ namespace Cms
 
         /// <summary>
         /// compares a stored value with a literal of the query: as numbers where both are numbers (a missing value
-        /// counts as 0 then), as a date where the stored value is one, else as text ignoring case
+        /// counts as 0 then), as a date to the millisecond where the stored value is one, else as text ignoring case
         /// </summary>
         public static int Compare( object stored, string token )
         {
@@ -258,7 +258,7 @@ namespace Cms
                 if ( DateTime.TryParseExact( literal, "yyyy MM dd HH mm ss fff", CultureInfo.InvariantCulture,
                         DateTimeStyles.AdjustToUniversal | DateTimeStyles.AssumeUniversal, out d )
                     || DateTime.TryParse( literal, CultureInfo.InvariantCulture, DateTimeStyles.AdjustToUniversal, out d ) )
-                    return ( (DateTime)stored ).ToUniversalTime().CompareTo( d );
+                    return ToMillisecond( (DateTime)stored ).CompareTo( d );
             }
             double number, value;
             if ( double.TryParse( literal, NumberStyles.Float, CultureInfo.InvariantCulture, out number ) )
@@ -284,6 +284,13 @@ namespace Cms
 
         static string Text( object v ) { return Convert.ToString( v, CultureInfo.InvariantCulture ); }
 
+        /// <summary>a stored date as the CMS keeps it: in UTC, to the millisecond</summary>
+        static DateTime ToMillisecond( DateTime d )
+        {
+            d = d.ToUniversalTime();
+            return d.AddTicks( -( d.Ticks % TimeSpan.TicksPerMillisecond ) );
+        }
+
         /// <summary>order of two stored values: missing first, then numbers, dates and text as Compare does</summary>
         static int CompareStored( object a, object b )
         {
@@ -293,7 +300,7 @@ namespace Cms
             if ( TryNumber( a, out x ) && TryNumber( b, out y ) )
                 return x.CompareTo( y );
             if ( a is DateTime && b is DateTime )
-                return ( (DateTime)a ).CompareTo( (DateTime)b );
+                return ToMillisecond( (DateTime)a ).CompareTo( ToMillisecond( (DateTime)b ) );
             return string.Compare( Text( a ), Text( b ), StringComparison.OrdinalIgnoreCase );
         }
 

@@ -96,6 +96,26 @@ namespace Providers.Tests
         }
 
         [Fact]
+        public void AWhereClauseWithATopLevelOrPages()
+        {
+            const string page = "Grid.aspx?page=2&select=SELECT+SI_ID,+SI_NAME+FROM+CI_INFOOBJECTS+WHERE+SI_KIND='CrystalReport'+OR+SI_NAME='Sales'+ORDER+BY+SI_NAME";
+            Assert.Equal( new[] { "Margins", "Orders", "Payroll", "Regions", "Returns" }, Column( m_site.Get( page ), 1 ) );
+        }
+
+        [Fact]
+        public void AGridOrderedByADatePagesInThatOrder()
+        {
+            foreach ( string name in new[] { "T1", "T2", "T3", "T4", "T5", "T6", "T7" } )
+            {
+                System.Threading.Thread.Sleep( 2 );
+                m_site.AddReport( name );
+            }
+            const string page = "Grid.aspx?page=2&select=SELECT+SI_ID,+SI_NAME,+SI_CREATION_TIME+FROM+CI_INFOOBJECTS+WHERE+SI_NAME+LIKE+'T%25'+ORDER+BY+SI_CREATION_TIME";
+            Assert.Equal( new[] { "T6", "T7" }, Column( m_site.Get( page ), 1 ) );
+            Assert.Equal( new[] { "T2", "T1" }, Column( m_site.Get( page + "+DESC" ), 1 ) );
+        }
+
+        [Fact]
         public void SortIsRefusedForATopQuery()
         {
             const string page = "Grid.aspx?paging=off&select=SELECT+TOP+8+SI_ID,+SI_NAME+FROM+CI_INFOOBJECTS+WHERE+SI_KIND='CrystalReport'+ORDER+BY+SI_NAME";

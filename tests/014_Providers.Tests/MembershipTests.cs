@@ -66,6 +66,15 @@ namespace Providers.Tests
         }
 
         [Fact]
+        public void AUserWhoseNameHoldsAWildcardOfLikeIsFoundByName()
+        {
+            m_site.AddUser( "ana_m", "ana-pw" );
+            LogOn();
+            Assert.Contains( "User ana_m (id " + m_site.UserId( "ana_m" ) + ")", m_site.Get( "User.aspx?name=ana_m" ) );
+            Assert.Contains( "Password changed", m_site.Get( "Password.aspx?user=ana_m&old=ana-pw&new=ana-new" ) );
+        }
+
+        [Fact]
         public void ChangePasswordWithAWrongOldPasswordRaisesItsEvent()
         {
             LogOn();
