@@ -2060,15 +2060,21 @@ namespace BusinessObjects.Enterprise.Biar
             }
             catch (XSDException.XSDNotFoundException)
             {
-                getPluginMetaData("InfoObject"); //check whether the whole set of xsds loaded is valid
-                res = m_defnSpace.GetType(QualifiedName.ToString(m_defnSpace.GetPrefixForXSD(m_defnSpace.GetPluginXSD("InfoObject")), Constants.Type.GENERIC_INFOOBJECT));//For both cases return the generic infoobject.
+                res = getGenericMetaData();//For both cases return the generic infoobject.
             }
             catch (XSDException.UnknownKindException)
             {
-                getPluginMetaData("InfoObject"); //check whether the whole set of xsds loaded is valid
-                res = m_defnSpace.GetType(QualifiedName.ToString(m_defnSpace.GetPrefixForXSD(m_defnSpace.GetPluginXSD("InfoObject")), Constants.Type.GENERIC_INFOOBJECT));//For both cases return the generic infoobject.
+                res = getGenericMetaData();//For both cases return the generic infoobject.
             }
             return res;
+        }
+        /// <summary>
+        /// The GenericInfoObject type, under the prefix that the InfoObject schema has here.
+        /// </summary>
+        private XSDType getGenericMetaData()
+        {
+            getPluginMetaData("InfoObject"); //check whether the whole set of xsds loaded is valid
+            return m_defnSpace.GetType(QualifiedName.ToString(m_defnSpace.GetPrefixForXSD(m_defnSpace.GetPluginXSD("InfoObject")), Constants.Type.GENERIC_INFOOBJECT));
         }
         /// <summary>
         /// SDK COM failures while reading the kind are wrapped so callers see only XSD exceptions.

@@ -21,15 +21,15 @@ public class WizardTests
     {
     }
 
-    /// <summary>Outer > Sales > Q1 (with a file), Q2, written to an archive by the wizard's target</summary>
-    static string Export( out InfoObjects tree, out Listener listener )
+    /// <summary>Outer > Sales > Q1 (with a file), Q2, written to an archive by the wizard's target, logged on to the CMS named</summary>
+    static string Export( out InfoObjects tree, out Listener listener, string cms = "localhost" )
     {
         InfoObject outer;
         tree = TestCms.Tree( out outer, "content" );
         string biar = TestCms.NewPath( ".biar" );
         CeEnterpriseVersion version = CeEnterpriseVersion.cmsBI20000;
         ImportWizardExport target = new ImportWizardExport();
-        Assert.True( target.Logon( "APS=localhost;USER=Administrator;PWD=;BIAR=" + biar, ref version ) );
+        Assert.True( target.Logon( "APS=" + cms + ";USER=Administrator;PWD=;BIAR=" + biar, ref version ) );
         target.Add( tree.Interface );
         target.Export( CeExportMode.ceExportDefault, listener = new Listener() );
         target.Add( null );
@@ -99,15 +99,8 @@ public class WizardTests
     [Fact]
     public void ALogonKeyIsFoundOnlyAsAWholeKey()
     {
-        InfoObject outer;
-        InfoObjects tree = TestCms.Tree( out outer );
-        string biar = TestCms.NewPath( ".biar" );
-        CeEnterpriseVersion version = CeEnterpriseVersion.cmsBI20000;
-        ImportWizardExport target = new ImportWizardExport();
-        Assert.True( target.Logon( "APS=BIARHOST;USER=Administrator;PWD=;BIAR=" + biar, ref version ) );
-        target.Add( tree.Interface );
-        target.Export( CeExportMode.ceExportDefault, new Listener() );
-        target.Add( null );
-        Assert.True( System.IO.File.Exists( biar ) );
+        InfoObjects tree;
+        Listener listener;
+        Assert.True( System.IO.File.Exists( Export( out tree, out listener, "BIARHOST" ) ) );
     }
 }
