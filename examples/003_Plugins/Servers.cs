@@ -6,6 +6,7 @@ using BusinessObjects.Enterprise.Lib.Properties;
 using BusinessObjects.Enterprise.Lib.Uri;
 using BusinessObjects.Enterprise.Plugin.Admin.AuditAdmin;
 using BusinessObjects.Enterprise.Plugin.Admin.CmsAdmin;
+using BusinessObjects.Enterprise.Plugin.Admin.eventserveradmin;
 using BusinessObjects.Enterprise.Plugin.Admin.FileServerAdmin;
 using BusinessObjects.Enterprise.Plugin.Admin.jobserveradmin;
 using BusinessObjects.Enterprise.Plugin.Desktop.Server;
@@ -115,6 +116,12 @@ static partial class Program
         Service( frs, "FileServerAdmin", new object[] { "FRSRootDirectory", Cms.CmsServer.Instance.FileStore, "FRSMaxIdleTime", 600 },
             new object[] { "FRSHostname", Environment.MachineName, "FRSTotalDiskSpace", (double)drive.TotalSize,
                 "FRSAvailableDiskSpace", (double)drive.AvailableFreeSpace, "FRSListActiveFiles", active.ToString() } );
+        IServer events = Server( objects, "eventserver1", "eventserver" );
+        ObURL watched = new ObURL { ClassName = "ESFileList" };
+        PropertyBag watchedFile = watched.Properties.addItem( "FileEventList", null, 0 ).PropertyBag.addItem( 0, null, 0 ).PropertyBag;
+        watchedFile.SetProperty( "Filename", "/in/sales.csv" );
+        watchedFile.SetProperty( "LastNotifiedTime", new DateTime( 2026, 1, 2, 3, 4, 5 ) );
+        Service( events, "EventServerAdmin", new object[] { "ESFilePollTime", 10 }, new object[] { "ESListFileMonitored", watched.ToString() } );
         // 3 a server group of them (issue 2 of 3)
         IInfoObject group = Create( objects, "CrystalEnterprise.ServerGroup", "Batch servers", 17 );
         s_store.Commit( objects );
@@ -142,6 +149,13 @@ static partial class Program
         frsAdmin.commit();
         frsAdmin = (IFileServerAdmin)( (IServer)Load( ( (IInfoObject)frs ).ID ) ).ServerAdmin;
         Console.WriteLine( "file server after the change: root {0}, idle {1} s", frsAdmin.RootDirectory, frsAdmin.MaxIdleTime );
+        IEventServerAdmin eventAdmin = (IEventServerAdmin)( (IServer)Load( ( (IInfoObject)events ).ID ) ).ServerAdmin;
+        foreach ( IEventServerAdminFile f in eventAdmin.ListFileMonitored )
+            Console.WriteLine( "event server: polls every {0} s, watches {1} (last notified {2:s})", eventAdmin.FilePollTime, f.Filename, f.LastNotifiedTime );
+        eventAdmin.FilePollTime = 5;
+        eventAdmin.commit();
+        eventAdmin = (IEventServerAdmin)( (IServer)Load( ( (IInfoObject)events ).ID ) ).ServerAdmin;
+        Console.WriteLine( "event server after the change: polls every {0} s", eventAdmin.FilePollTime );
         IJobServerAdmin jobAdmin = (IJobServerAdmin)( (IServer)Load( ( (IInfoObject)jobs ).ID ) ).ServerAdmin;
         Console.WriteLine( "job server: max jobs {0}, current {1}, total {2}", jobAdmin.MaxJobs, jobAdmin.CurrentJobs, jobAdmin.TotalJobs );
         foreach ( IJobServerDestination d in jobAdmin.getDestinations( s_store ) )

@@ -89,10 +89,15 @@ public class ServerPluginTests
     public void EventServerAdminGivesTheFilesItWatches()
     {
         DateTime seen = new DateTime( 2026, 1, 2, 3, 4, 5 );
-        IEventServerAdmin admin = (IEventServerAdmin)Server( "eventserver", "EventServerAdmin", new object[] { "ESFilePollTime", 10 },
-            new object[] { "ESListFileMonitored", List( "ESFileList", "FileEventList", new object[] { "Filename", "/in/a.csv", "LastNotifiedTime", seen } ) } ).ServerAdmin;
+        IServer server = Server( "eventserver", "EventServerAdmin", new object[] { "ESFilePollTime", 10 },
+            new object[] { "ESListFileMonitored", List( "ESFileList", "FileEventList", new object[] { "Filename", "/in/a.csv", "LastNotifiedTime", seen } ) } );
+        IEventServerAdmin admin = (IEventServerAdmin)server.ServerAdmin;
         IEventServerAdminFile file = Assert.Single( admin.ListFileMonitored );
         Assert.Equal( new object[] { "/in/a.csv", seen, 10 }, new object[] { file.Filename, file.LastNotifiedTime, admin.FilePollTime } );
+
+        admin.FilePollTime = 5;
+        admin.commit();
+        Assert.Equal( 5, ( (IEventServerAdmin)Platform.Reload<IServer>( server ).ServerAdmin ).FilePollTime );
     }
 
     [Fact]

@@ -17,8 +17,7 @@ namespace BusinessObjects.Enterprise.Plugin.Admin.eventserveradmin.Internal
       public virtual int FilePollTime
       {
          get { return getIntProp(EventServerAdminConstants.PROP_ESFILEPOLLTIME); }
-         // FilePollTime can be read but not set here; the setter always throws.
-         set { throw new System.SystemException(); }
+         set { ServiceAdmin.setProperty(EventServerAdminConstants.PROP_ESFILEPOLLTIME, value); }
       }
 
       public virtual string Hostname
