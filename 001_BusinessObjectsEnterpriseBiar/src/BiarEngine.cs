@@ -149,11 +149,11 @@ namespace BusinessObjects.Enterprise.Biar {
 							
 			string value;
 			byte[] b;
-			// ReadLine strips line terminators and none are written back, so the output file holds
-			// all lines joined with no line breaks.
+			// ReadToEnd keeps the line terminators, so the output file holds the lines with their
+			// original line breaks.
 			while (outputReader.Peek() != -1)
 			{
-				value = outputReader.ReadLine ();
+				value = outputReader.ReadToEnd ();
 				b = Encoding.UTF8.GetBytes(value);
 				outputStream.Write(b,0, b.Length);
 			}
