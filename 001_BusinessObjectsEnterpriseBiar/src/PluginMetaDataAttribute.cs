@@ -15,6 +15,8 @@ namespace BusinessObjects.Enterprise.Biar
 					PluginMetaDataAttribute pmda =
 						(PluginMetaDataAttribute)attrProp.Value;
 					PropertyBag constraints = pmda.Constraints;
+					if (constraints == null)
+						return null;
 					Property fixedProp =
 						constraints.getItem(Constants.Attribute.FIXED_ID);
 					if (fixedProp != null)
