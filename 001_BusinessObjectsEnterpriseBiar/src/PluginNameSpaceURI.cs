@@ -165,15 +165,14 @@ namespace BusinessObjects.Enterprise.Biar
         public override bool Equals(object o)
         {
             PluginNameSpaceURI other = o as PluginNameSpaceURI;
-            // The kind is compared case-insensitively, but GetHashCode hashes the exact URI
-            // string. Two URIs differing only in kind case, or "03" against "3", are Equal yet can
-            // hash differently.
+            // The kind is compared case-insensitively, and GetHashCode hashes the kind the same
+            // way, so Equal URIs share a hash code.
             return other != null && other.m_version == m_version && 0 == String.Compare(other.m_kind, m_kind, true);
         }
 
         public override int GetHashCode()
         {
-            return m_uri.GetHashCode();
+            return m_kind == null ? 0 : StringComparer.CurrentCultureIgnoreCase.GetHashCode(m_kind);
         }
 
         /// <summary>
