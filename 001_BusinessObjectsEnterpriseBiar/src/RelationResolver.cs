@@ -473,8 +473,11 @@ namespace BusinessObjects.Enterprise.Biar
                         fp.required = true;
                     fp.parent = newParentBag;
                 }
-                parentFix[newParentBag] = a;
-                parentFix.Remove(oldBag);
+                if (!Object.Equals(oldBag, newParentBag))
+                {
+                    parentFix.Remove(oldBag);
+                    parentFix[newParentBag] = a;
+                }
             }
         }
 
