@@ -76,8 +76,8 @@ namespace BusinessObjects.Publisher.DynamicRecipients.CrystalReports
                 case CrFieldValueTypeEnum.crFieldValueTypeInt8u:
                 case CrFieldValueTypeEnum.crFieldValueTypeInt16s:
                 case CrFieldValueTypeEnum.crFieldValueTypeInt16u:
-                case CrFieldValueTypeEnum.crFieldValueTypeInt32s:
                     return (new System.Int16()).GetType().FullName;
+                case CrFieldValueTypeEnum.crFieldValueTypeInt32s:
                 case CrFieldValueTypeEnum.crFieldValueTypeInt32u:
                     return (new System.Int32()).GetType().FullName;
 
@@ -173,7 +173,7 @@ namespace BusinessObjects.Publisher.DynamicRecipients.CrystalReports
 
                 case CrFieldValueTypeEnum.crFieldValueTypeWString:
                 case CrFieldValueTypeEnum.crFieldValueTypeWStringPtr:
-                    return (int)System.TypeCode.Char;
+                    return (int)System.TypeCode.String;
                 case CrFieldValueTypeEnum.crFieldValueTypeAnsiString:
                     return (int)System.TypeCode.String;
 
