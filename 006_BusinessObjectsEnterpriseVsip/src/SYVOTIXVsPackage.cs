@@ -49,7 +49,7 @@ namespace BusinessObjects.Enterprise.Vsip
         // through all loaded assemblies in memory. But that would be considered bad practice as it would
         // pull in components that might not necessarily be found in this package. By stating the exact
         // components, we are reducing potential for confusion and side-effects.
-        private string TOOLBOX_CATEGORY_WEBFORMS = SYVOTIXVsPackage.GetResourceString("IDS_TOOLBOX_CATEGORY_WEBFORMS");
+        private string TOOLBOX_CATEGORY_WEBFORMS;
 
         /// <summary>
         /// Both data source types are removed and re-added on every toolbox set-up or upgrade.
@@ -113,6 +113,7 @@ namespace BusinessObjects.Enterprise.Vsip
             Trace.WriteLine(string.Format(CultureInfo.CurrentCulture, "Entering Initialize() of: {0}", this.ToString()));
             // The base class must be initialized before the toolbox events can be subscribed.
             base.Initialize();
+            TOOLBOX_CATEGORY_WEBFORMS = SYVOTIXVsPackage.GetResourceString("IDS_TOOLBOX_CATEGORY_WEBFORMS");
             Trace.WriteLine(string.Format(CultureInfo.CurrentCulture, "Subscribing to ToolboxInitialized and ToolboxUpgraded in Initialize() of : {0}", this.ToString()));
             // Register any designer components 
             // We want the toolbox initialized event to fire so that we can add any design-time components
