@@ -391,7 +391,7 @@ namespace CR_COM_Publishing
 				string fileName = null;
 				// Returns null for folders or an empty path; otherwise the text after the last
 				// backslash, e.g. "Sales.rpt".
-				if ((pathName.Length>0) && (treeView.SelectedNode != null)&& !isFolder((ICRObject)treeView.SelectedNode.Tag))
+				if ((pathName != null) && (pathName.Length>0) && (treeView.SelectedNode != null)&& !isFolder((ICRObject)treeView.SelectedNode.Tag))
 				{
 					fileName = pathName.Substring(pathName.LastIndexOf(@"\")+1);
 				}

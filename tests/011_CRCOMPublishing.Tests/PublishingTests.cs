@@ -127,6 +127,7 @@ public class PublishingTests : IDisposable, ISFileDialogUserPageListener
 	public void ListsTheSharedFolderInTheControl()
 	{
 		BrowseListingControl control = new BrowseListingControl();
+		Assert.Null(control.FileName);
 		control.AddListener(this);
 		control.SetInitialDir(@"crcom:///\Shared\Sales");
 		Form host = new Form { ClientSize = control.Size };
