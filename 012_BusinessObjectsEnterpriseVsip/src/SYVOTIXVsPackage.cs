@@ -32,10 +32,10 @@ namespace BusinessObjects.Enterprise.Vsip {
   sealed public class SYVOTIXVsPackage : os.Package {
 
     /// <summary>
-    /// Instance field initializer, so the resource lookup runs during construction and throws if
-    /// the resource manager service is not yet available.
+    /// Set in Initialize, once the package is sited and the resource manager service is
+    /// available.
     /// </summary>
-    string TOOLBOX_CATEGORY_WEBFORMS  = GetResourceString("IDS_TOOLBOX_CATEGORY_WEBFORMS");
+    string TOOLBOX_CATEGORY_WEBFORMS;
     static Type[] COMPONENT_TYPES = { typeof(SYVOTIXDataSource), 
                                           typeof(SYVOTIXHierarchicalDataSource)};
     /// SYVOTIXVsPackage constructor.
@@ -79,6 +79,7 @@ namespace BusinessObjects.Enterprise.Vsip {
       Trace.WriteLine(string.Format(CultureInfo.CurrentCulture, "Entering Initialize() of: {0}", this.ToString()));
       // Base initialization must run first so the toolbox events and services below are available.
       base.Initialize();
+      TOOLBOX_CATEGORY_WEBFORMS = GetResourceString("IDS_TOOLBOX_CATEGORY_WEBFORMS");
       Trace.WriteLine(string.Format(CultureInfo.CurrentCulture, "Subscribing to ToolboxInitialized and ToolboxUpgraded in Initialize() of : {0}", this.ToString()));
       this.ToolboxInitialized += new EventHandler(this.OnToolboxInitialized);
       this.ToolboxUpgraded += new EventHandler(this.OnToolboxUpgraded);
