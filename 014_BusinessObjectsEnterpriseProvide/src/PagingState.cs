@@ -439,11 +439,10 @@ namespace BusinessObjects.Enterprise.Providers
             // Example: last page 4, 10 per page gives start row 30.
             if( CurrentPageNumber > RangeLastPageNumber )
             {
-                // This row value leaves out m_rowOffset, so with a non-zero offset it is not the
-                // true start row of that page.
+                // This row value includes m_rowOffset, so it is the true start row of that page.
                 int lastPageRowOffset = 
                     (RangeLastPageNumber-1)*
-                    m_pgQuery.ItemsPerPage;
+                    m_pgQuery.ItemsPerPage + m_rowOffset;
 
                 m_currStartRow = lastPageRowOffset;
             }
