@@ -135,6 +135,20 @@ namespace BusinessObjects.Enterprise.Providers
 			OnCollectionChanged(EventArgs.Empty);
 		}
 
+		protected override void OnClear()
+		{
+			foreach (Root targetRoot in InnerList)
+			{
+				// detach event
+				targetRoot.RootChanged -= m_rootItemChangedEventHandler;
+			}
+		}
+
+		protected override void OnClearComplete()
+		{
+			OnCollectionChanged(EventArgs.Empty);
+		}
+
 		protected override void OnValidate(object value)
 		{
 			// Only the exact Root type is accepted; subclasses are rejected as well.
