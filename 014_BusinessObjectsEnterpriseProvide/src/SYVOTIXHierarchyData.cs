@@ -330,7 +330,9 @@ namespace BusinessObjects.Enterprise.Providers {
                     szQuery += " and " + m_datasource.QueryFilter;
                 }
                 InfoObjects infos = m_datasource.InfoStore.Query(szQuery);
+                if (infos == null || infos.Count < 1) return null;
                 InfoObject oneObj = infos[1];
+                if (oneObj == null) return null;
                 SYVOTIXHierarchyData parentData = new SYVOTIXHierarchyData(parentViewpath, oneObj.ID, oneObj.Title, oneObj.Kind, oneObj.CUID, m_datasource);
                 return parentData;
             }
