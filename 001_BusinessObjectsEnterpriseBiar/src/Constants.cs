@@ -110,7 +110,7 @@ namespace BusinessObjects.Enterprise.Biar {
             /// name it "Id" (see MakeCompatabilityChecks).
             /// </summary>
             internal const string RIGHT_ID        = "ID";     // in 2.0 Right.Id was changed to Right.ID because DITITAN ID in C++ maps to ID in Java.
-            internal const string RIGHT_ID_PRETITAN = "Id";   // CR_SYVOTIX_OTHER7473975, not sure why DITITAN ID in the HEAD C++ maps to ID in Java.
+            internal const string RIGHT_ID_PRETITAN = "Id";   // not sure why DITITAN ID in the HEAD C++ maps to ID in Java.
             internal const string RUID            = "Ruid";
             internal const string SIZE            = "Size";
             internal const string STRING          = "String";

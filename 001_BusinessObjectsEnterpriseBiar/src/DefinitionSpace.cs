@@ -217,7 +217,7 @@ namespace BusinessObjects.Enterprise.Biar {
 					GetDeclaredElement(Constants.Element.PRINCIPAL).Type.GetDeclaredElement(Constants.Element.RIGHTS).
 					Type.GetDeclaredElement(Constants.Element.RIGHT).Type;
 			// Schemas below major 3 name the right id element "Id", later ones "ID".
-			if (rightType.DeclaringXSD.Version.Major < 3) {
+			if (rightType.DeclaringXSD.Version.Major < XSDVersion.TITAN_MAJOR_VERSION) {
                    rightType = rightType.GetDeclaredElement(Constants.Element.RIGHT_ID_PRETITAN).Type;
 			} else {
 				rightType = rightType.GetDeclaredElement(Constants.Element.RIGHT_ID).Type;

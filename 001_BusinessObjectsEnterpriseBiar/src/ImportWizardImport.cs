@@ -624,7 +624,7 @@ namespace BusinessObjects.Enterprise.Biar
 								idSet.Add(iObj.ID);
 								m_importer.GetFilesForInfoObjects(m_infoObjects, idSet);
 							}
-							InfoObject infoObj = retObjects.Copy((InfoObject)iObj, CeCopyObject.None);
+							InfoObject infoObj = retObjects.Copy(iObj, CeCopyObject.None);
 
 							// We must read SI_FILES.SI_COPY_FILETX from the original BIAR file,
 							// cause otherwise it'll return a LOCAL temp path. 
@@ -1149,8 +1149,8 @@ namespace BusinessObjects.Enterprise.Biar
 					if ( tokenComp == "=" )
 					{
 						try{
-							int tint = System.Int32.Parse(tokenValue);
-							valueList[tint] = null;
+							int intVal = System.Int32.Parse(tokenValue);
+							valueList[intVal] = null;
 						}
 						catch
 						{

@@ -226,7 +226,7 @@ namespace BusinessObjects.Enterprise.Biar
 				using (MD5 md5 = new MD5CryptoServiceProvider())
 				{
 					byte[] encDigest = md5.ComputeHash(b, 0, b.Length);
-					String encResult = (String)HexAsciiConverter.BinToHexString(encDigest);
+					String encResult = HexAsciiConverter.BinToHexString(encDigest);
 
 					m_Verified = (encResult == hash);
 				}
@@ -396,7 +396,7 @@ namespace BusinessObjects.Enterprise.Biar
 
 			using (CrystalDecisions.Enterprise.Property destProp = destPropExists ? bag[(System.Object)name] : null)
 			{
-				if (value_ == null || (destPropExists && ((Object)destProp.Value).Equals(value_)))
+				if (value_ == null || (destPropExists && destProp.Value.Equals(value_)))
 					return false;
 				if (value_ is PropertyBag)
 					return UpdatePropBagIfNeeded(bag, ownerObject, propid, prop);
@@ -555,7 +555,7 @@ namespace BusinessObjects.Enterprise.Biar
 				return UpdatePropBagIfNeededSerial(destBag, propid, prop, false);
 
 			Property destProp = destBag.getItem(propid);
-			if (value_ == null || (destProp != null && ((Object)destProp.Value).Equals(value_)))
+			if (value_ == null || (destProp != null && destProp.Value.Equals(value_)))
 				return false;
 			if ((destProp == null) || ((destProp.Flags & 0x80000000) == 0))
 			{

@@ -32,8 +32,8 @@ namespace BusinessObjects.Enterprise.Biar
             // The remainder after the root is split on '/', so the number of path segments picks
             // the format: one for the unversioned form, two for MAJOR.MINOR/KIND, four for the
             // dated form.
-            string empty = uri.Substring(ROOT_NAMESPACE.Length);
-            string[] parms = empty.Split(new char[] {'/'});
+            string remainder = uri.Substring(ROOT_NAMESPACE.Length);
+            string[] parms = remainder.Split(new char[] {'/'});
             // A URI equal to the root alone still lands here, leaving an empty kind.
             if (parms.Length==1)
             {
@@ -193,7 +193,7 @@ namespace BusinessObjects.Enterprise.Biar
                 // padded or unpadded numbers.
                 return "http://enterprise.businessobjects.com/2006/03/01/" + kind;
             }
-            else if (ver.Major>= 3)
+            else if (ver.Major>= XSDVersion.TITAN_MAJOR_VERSION)
             {
                 // For example, version 3.1 with kind "Query" gives ROOT_NAMESPACE + "3.1/Query".
                 return ROOT_NAMESPACE + ver.Major + "." + ver.Minor + "/" + kind;

@@ -30,8 +30,8 @@ namespace BusinessObjects.Enterprise.Biar
         public QualifiedName(string qName) {
             // Only the first colon splits the name, so "a:b:c" gives prefix "a" and local name
             // "b:c".
-            int semi = qName.IndexOf(':');
-            if (semi<0) {
+            int colon = qName.IndexOf(':');
+            if (colon<0) {
                 // An unprefixed name gets an empty prefix, never null, so Equals can call
                 // m_prefix.Equals safely for parsed names.
                 this.m_prefix = "";
@@ -41,9 +41,9 @@ namespace BusinessObjects.Enterprise.Biar
             {
                 // A leading or trailing colon would leave an empty prefix or an empty local name,
                 // so it is rejected.
-                if (semi==0 || semi == qName.Length-1) throw new System.ArgumentException();
-                this.m_prefix = qName.Substring(0,semi);
-                this.m_localName = qName.Substring(semi+1);
+                if (colon==0 || colon == qName.Length-1) throw new System.ArgumentException();
+                this.m_prefix = qName.Substring(0,colon);
+                this.m_localName = qName.Substring(colon+1);
             }
         }
 		

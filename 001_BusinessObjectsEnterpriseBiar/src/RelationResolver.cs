@@ -317,7 +317,7 @@ namespace BusinessObjects.Enterprise.Biar
         {
             // Only the text after ":#" is treated as an ID and mapped to its CUID; the prefix is
             // kept as it is.
-            String aliasCuid = ((Object)aliasIdProp.Value).ToString();
+            String aliasCuid = aliasIdProp.Value.ToString();
             int aliasColonIndex = aliasCuid.IndexOf(":#");
 
             if (aliasColonIndex > 0)
@@ -864,11 +864,11 @@ namespace BusinessObjects.Enterprise.Biar
                                 {
                                     using (childNameProp)
                                     {
-                                        String addName = addChildNameProp != null ? ((Object)addChildNameProp.Value).ToString() : ((Object)childNameProp.Value).ToString();
-                                        relPropAddMap[((Object)childNameProp.Value).ToString()] = addName;
+                                        String addName = addChildNameProp != null ? addChildNameProp.Value.ToString() : childNameProp.Value.ToString();
+                                        relPropAddMap[childNameProp.Value.ToString()] = addName;
 
-                                        String delName = deleteChildNameProp != null ? ((Object)deleteChildNameProp.Value).ToString() : ((Object)childNameProp.Value).ToString();
-                                        relPropDelMap[((Object)childNameProp.Value).ToString()] = delName;
+                                        String delName = deleteChildNameProp != null ? deleteChildNameProp.Value.ToString() : childNameProp.Value.ToString();
+                                        relPropDelMap[childNameProp.Value.ToString()] = delName;
                                     }
                                 }
 
@@ -876,11 +876,11 @@ namespace BusinessObjects.Enterprise.Biar
                                 {
                                     using (parentNameProp)
                                     {
-                                        String addName = addParentsNameProp != null ? ((Object)addParentsNameProp.Value).ToString() : ((Object)parentNameProp.Value).ToString();
-                                        relPropAddMap[((Object)parentNameProp.Value).ToString()] = addName;
+                                        String addName = addParentsNameProp != null ? addParentsNameProp.Value.ToString() : parentNameProp.Value.ToString();
+                                        relPropAddMap[parentNameProp.Value.ToString()] = addName;
 
-                                        String delName = deleteParentNameProp != null ? ((Object)deleteParentNameProp.Value).ToString() : ((Object)parentNameProp.Value).ToString();
-                                        relPropDelMap[((Object)parentNameProp.Value).ToString()] = delName;
+                                        String delName = deleteParentNameProp != null ? deleteParentNameProp.Value.ToString() : parentNameProp.Value.ToString();
+                                        relPropDelMap[parentNameProp.Value.ToString()] = delName;
                                     }
                                 }
 
@@ -905,30 +905,30 @@ namespace BusinessObjects.Enterprise.Biar
                                                             // Only LIST-type dynamic relations are mapped, as
                                                             // parents or children, using the definition's add
                                                             // and delete names when present.
-                                                            if (((Object)contentType.Value).ToString().ToUpper().Equals("LIST"))
+                                                            if (contentType.Value.ToString().ToUpper().Equals("LIST"))
                                                             {
                                                                 String relationTypeStr = null;
                                                                 String relationNameStr = null;
 
                                                                 using (Property relationsProp = edgeProps["SI_RELATION_TYPE"])
-                                                                    relationTypeStr = ((Object)relationsProp.Value).ToString();
+                                                                    relationTypeStr = relationsProp.Value.ToString();
 
                                                                 using (Property relationName = edgeProps["SI_PROPERTY_NAME"])
-                                                                    relationNameStr = ((Object)relationName.Value).ToString();
+                                                                    relationNameStr = relationName.Value.ToString();
                                                                 if (relationTypeStr.ToUpper().Equals("PARENTS"))
                                                                 {
-                                                                    String addName = (addParentsNameProp != null ? ((Object)addParentsNameProp.Value).ToString() : relationNameStr);
+                                                                    String addName = (addParentsNameProp != null ? addParentsNameProp.Value.ToString() : relationNameStr);
                                                                     relPropAddMap[relationNameStr] = addName;
 
-                                                                    String delName = (deleteParentNameProp != null ? ((Object)deleteParentNameProp.Value).ToString() : relationNameStr);
+                                                                    String delName = (deleteParentNameProp != null ? deleteParentNameProp.Value.ToString() : relationNameStr);
                                                                     relPropDelMap[relationNameStr] = delName;
                                                                 }
                                                                 else if (relationTypeStr.ToUpper().Equals("CHILDREN"))
                                                                 {
-                                                                    String addName = (addChildNameProp != null ? ((Object)addChildNameProp.Value).ToString() : relationNameStr);
+                                                                    String addName = (addChildNameProp != null ? addChildNameProp.Value.ToString() : relationNameStr);
                                                                     relPropAddMap[relationNameStr] = addName;
 
-                                                                    String delName = (deleteChildNameProp != null ? ((Object)deleteChildNameProp.Value).ToString() : relationNameStr);
+                                                                    String delName = (deleteChildNameProp != null ? deleteChildNameProp.Value.ToString() : relationNameStr);
                                                                     relPropDelMap[relationNameStr] = delName;
                                                                 }
                                                             }

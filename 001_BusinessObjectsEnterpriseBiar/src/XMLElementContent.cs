@@ -68,7 +68,7 @@ namespace BusinessObjects.Enterprise.Biar
                     {
                         PluginMetaDataAttribute attr = (PluginMetaDataAttribute)p.Value;
                         PropertyBag pbag = attr.Constraints;
-                        string sValue = pbag == null ? null : (string)pbag.GetString(Constants.Attribute.FIXED_ID);
+                        string sValue = pbag == null ? null : pbag.GetString(Constants.Attribute.FIXED_ID);
                         // Attributes whose type declares no fixed value are left alone, whether or
                         // not they are present.
                         if (sValue != null)

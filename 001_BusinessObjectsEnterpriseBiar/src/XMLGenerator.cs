@@ -517,7 +517,7 @@ namespace BusinessObjects.Enterprise.Biar
             XSDElement discoveredCustomBag = null;
             foreach (XSDElement propMetaDataInfo in typeMetaData)
             {
-                //Bug602467: Handle UsernamePasswordEntry: There is different logic required for generating password for passwordEntry.
+                // Handle UsernamePasswordEntry: There is different logic required for generating password for passwordEntry.
                 if (!IsToBeExported(propMetaDataInfo, propBag))
                     propBag.delete(propMetaDataInfo.PropertyName);
                 else
@@ -629,7 +629,7 @@ namespace BusinessObjects.Enterprise.Biar
                 return;
             }
 
-            // [Bug 783222] If the Security Data are not available on the object, don't build the <SI_SECURITY> tag.
+            // If the Security Data are not available on the object, don't build the <SI_SECURITY> tag.
             try
             {
                 bool SecDataLevelExist = true;
@@ -990,7 +990,6 @@ namespace BusinessObjects.Enterprise.Biar
             if (prop != null)
                 parentBag.delete(prop.ID);
 
-            // BUG 507383
             if (prop == null)
             {
                 // An optional element with no stored property is left out. A required one is
@@ -1026,7 +1025,6 @@ namespace BusinessObjects.Enterprise.Biar
             {
                 propValue = prop.Value;
 
-                // BUG 507383
                 if (propValue == null)
                 {
                     if (propMetaDataInfo.MinOccurs == 0)
@@ -1184,7 +1182,7 @@ namespace BusinessObjects.Enterprise.Biar
 
             //SubstituteType is now be restricted to be top-level type, thus further XSI:type for child element in the type substituted is unnecessary.
             //If a use case for an XSI:type for child element in a substitted type emerges, we can always add a XSI:type attribute to the element declaration.
-            //Bug 612110: Need substitute type now in order to customize normalized implementation
+            // Need substitute type now in order to customize normalized implementation
             //Adding new logic to replace the xsi:type by previous substitution logic using new XSE meta-data.
             string xsiTypeAttVal = null;
             // If the type names a substitution property, the plugin kind found from that
@@ -1231,7 +1229,6 @@ namespace BusinessObjects.Enterprise.Biar
                 if (prop != null)
                     nestedPropBag = prop.PropertyBag;
 
-                // BUG 507383
                 if (propMetaDataType.HasChildren)
                 {
                     int flags = calculateFlagsFromAttribute(prop.Flags, attrPropBag);
@@ -1493,7 +1490,7 @@ namespace BusinessObjects.Enterprise.Biar
             // Path and numFiles are skipped here. Path goes through the schema-driven Path element
             // below, and numFiles has already been read.
             foreach (Property prop in nestedPropBag)
-                //Bug642990: PathID disappears after exporting/importing published objects. Duplicate Path Name exists.
+                // PathID disappears after exporting/importing published objects. Duplicate Path Name exists.
                 //The Path part is skipped here, so that the path name is written out properly in the FileField later on.
                 if (prop.ID != InfoObjectPropertyList.path_i && prop.ID != InfoObjectPropertyList.numFiles_i)
                 {
@@ -1617,8 +1614,7 @@ namespace BusinessObjects.Enterprise.Biar
 
             catch (System.Runtime.InteropServices.COMException ce)
             {
-                XSDException sys_ex = new XSDException.CESDKException(ce);
-                throw sys_ex;
+                throw new XSDException.CESDKException(ce);
             }
         }
 
@@ -1631,7 +1627,7 @@ namespace BusinessObjects.Enterprise.Biar
                 paths[i] = new PathValue();
 
             foreach (Property prop in nestedPropBag)
-                //Bug642990: PathID disappears after exporting/importing published objects. Duplicate Path Name exists.
+                // PathID disappears after exporting/importing published objects. Duplicate Path Name exists.
                 if (prop.ID != InfoObjectPropertyList.numFolders_i)
                 {
                     string pathprop_name = IDHelper.idToName(prop.ID);
@@ -1738,7 +1734,7 @@ namespace BusinessObjects.Enterprise.Biar
 
         private object ProcessDouble(object propValue)
         {
-            //Bug692598: Changes done to avoid casting issues later
+            // Changes done to avoid casting issues later
             //Consequtively, changes were needed to promote recognition where double notation
             //was used for min/max values, also outputting doubles should be Locale independent
             if (propValue is Double)
@@ -1830,8 +1826,7 @@ namespace BusinessObjects.Enterprise.Biar
                 index = substr.Length;
                 character = substr[index - 1];
             }
-            int ord_temp = Int32.Parse(number.ToString());
-            return ord_temp;
+            return Int32.Parse(number.ToString());
         }
 
         /// <summary>

@@ -175,10 +175,10 @@ namespace BusinessObjects.Enterprise.Biar
 					System.Collections.IEnumerator i = objectIds.GetEnumerator();
 					while (i.MoveNext())
 					{
-						int integer = (int) i.Current;
+						int id = (int) i.Current;
 						try
 						{
-							CrystalDecisions.Enterprise.InfoObject info = ios["#" + integer];
+							CrystalDecisions.Enterprise.InfoObject info = ios["#" + id];
 							try
 							{
 								PostProcessInfoObjectFiles(info);
@@ -543,8 +543,7 @@ namespace BusinessObjects.Enterprise.Biar
 						}
 						else
 						{
-							XSDException e2 = new XSDException.ImportFolderNotFoundException((m_rootFolderCUID == null)?CUID:m_rootFolderCUID);
-							throw e2;
+							throw new XSDException.ImportFolderNotFoundException((m_rootFolderCUID == null)?CUID:m_rootFolderCUID);
 						}
 					}
 				}
@@ -606,7 +605,7 @@ namespace BusinessObjects.Enterprise.Biar
 		/// </summary>
 		private void SetupOwners(XMLImportInfoObjects holderList)
 		{
-			System.Collections.Hashtable m_idInfoCache = new System.Collections.Hashtable();
+			System.Collections.Hashtable idInfoCache = new System.Collections.Hashtable();
 			for (int i = 0; i < holderList.Count; i++)
 			{
 				InfoObjectStructureHelper holder = holderList.getHolder(i);
@@ -615,25 +614,25 @@ namespace BusinessObjects.Enterprise.Biar
 				int id = relations.findIdFromCuid(holder.MyCUID);
 				if (title != null && id != - 1)
 				{
-					m_idInfoCache[id] = title;
+					idInfoCache[id] = title;
 				}
 
 				int ownerId = bag.GetInt(InfoObjectPropertyList.ownerid_i);
-				if (ownerId > 0 && !m_idInfoCache.ContainsKey(ownerId))
+				if (ownerId > 0 && !idInfoCache.ContainsKey(ownerId))
 				{
-					m_idInfoCache[ownerId] = null;
+					idInfoCache[ownerId] = null;
 				}
 			}
 			
 			try
 			{
-				System.String ownerQuery = QueryHelper.getIdMapQuery(m_idInfoCache, true, "SI_ID, SI_NAME");
+				System.String ownerQuery = QueryHelper.getIdMapQuery(idInfoCache, true, "SI_ID, SI_NAME");
 				if (ownerQuery != null)
 				{
 					CrystalDecisions.Enterprise.InfoObjects objs = m_infoStore.Query(ownerQuery);
 					foreach (CrystalDecisions.Enterprise.InfoObject info in objs)
 					{
-						m_idInfoCache[info.ID] = info.Title;
+						idInfoCache[info.ID] = info.Title;
 					}
 				}
 			}
@@ -648,7 +647,7 @@ namespace BusinessObjects.Enterprise.Biar
 				int id = bag.GetInt(InfoObjectPropertyList.ownerid_i);
 				if (id > 0)
 				{
-					System.String title = (System.String) m_idInfoCache[id];
+					System.String title = (System.String) idInfoCache[id];
 					if (title != null)
 						bag.SetProperty(InfoObjectPropertyList.owner_i, title);
 				}
@@ -666,28 +665,28 @@ namespace BusinessObjects.Enterprise.Biar
 			{
 				return ;
 			}
-			System.Collections.Hashtable m_idProcFileCache = new System.Collections.Hashtable();
+			System.Collections.Hashtable idProcFileCache = new System.Collections.Hashtable();
 			
 			foreach (System.Int32 value in m_ProcessingFiles.Values)
 			{
-				if (!m_ObjectsById.ContainsKey((int) value))
+				if (!m_ObjectsById.ContainsKey(value))
 				{
-					m_idProcFileCache[((int) value)] = null;
+					idProcFileCache[value] = null;
 				}
 			}
 			
-			if (m_idProcFileCache.Count != 0)
+			if (idProcFileCache.Count != 0)
 			{
 				try
 				{
-					CrystalDecisions.Enterprise.InfoObjects objs = m_infoStore.Query(QueryHelper.getIdMapQuery(m_idProcFileCache, InfoObjectPropertyList.files));
+					CrystalDecisions.Enterprise.InfoObjects objs = m_infoStore.Query(QueryHelper.getIdMapQuery(idProcFileCache, InfoObjectPropertyList.files));
 					foreach (CrystalDecisions.Enterprise.InfoObject info in objs)
 					{
 						CrystalDecisions.Enterprise.Property fileProp = info.Properties[InfoObjectPropertyList.files];
 						if (fileProp != null)
 						{
 							CrystalDecisions.Enterprise.Properties props = fileProp.Properties;
-							m_idProcFileCache[info.ID] = props;
+							idProcFileCache[info.ID] = props;
 						}
 					}
 				}
@@ -701,7 +700,7 @@ namespace BusinessObjects.Enterprise.Biar
 			{
 				int targetObjId = ((int) element.Key);
 				int srcObjId = ((int) element.Value);
-				CrystalDecisions.Enterprise.Properties props = (CrystalDecisions.Enterprise.Properties) m_idProcFileCache[srcObjId];
+				CrystalDecisions.Enterprise.Properties props = (CrystalDecisions.Enterprise.Properties) idProcFileCache[srcObjId];
 				if (props == null)
 				{
 					CrystalDecisions.Enterprise.InfoObject info = (CrystalDecisions.Enterprise.InfoObject) m_ObjectsById[srcObjId];

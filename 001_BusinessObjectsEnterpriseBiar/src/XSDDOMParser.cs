@@ -196,7 +196,7 @@ public class XSDDOMParser
 	{
 		// With preferred prefix "pos", "Report" becomes the pos-qualified form of Report, while
 		// "xs:string" is returned unchanged.
-		if (type.IndexOf((System.Char) ':') >= 0)
+		if (type.IndexOf(':') >= 0)
 			return type;
 		else
 			return QualifiedName.ToString(m_xsdFile.PreferredPrefix, type);

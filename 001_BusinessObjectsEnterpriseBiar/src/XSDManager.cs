@@ -284,7 +284,7 @@ namespace BusinessObjects.Enterprise.Biar
 				Property prop = null;
 				try
 				{
-					prop = (Property)plugin.Properties[SI_PLUGIN_XSD_VERSIONS];
+					prop = plugin.Properties[SI_PLUGIN_XSD_VERSIONS];
 				}
 				catch (System.Runtime.InteropServices.COMException)
 				{
@@ -301,7 +301,7 @@ namespace BusinessObjects.Enterprise.Biar
 						int total              = 0;
 						try
 						{
-							Property totalProp = (Property)xsdVersions[SI_TOTAL];
+							Property totalProp = xsdVersions[SI_TOTAL];
 							if (totalProp.Value == null || totalProp.Value == null || !(totalProp.Value is System.Int32))
 							{
 								Warn(kind, new object[]{SI_PLUGIN_XSD_VERSIONS, SI_TOTAL}, null);
@@ -323,26 +323,26 @@ namespace BusinessObjects.Enterprise.Biar
 							{
 								try
 								{
-									Property iProp = (Property)xsdVersions[i.ToString()];
+									Property iProp = xsdVersions[i.ToString()];
 									if (!iProp.Container)
 									{
 										Warn(kind, new object[]{SI_PLUGIN_XSD_VERSIONS, i}, null);
 										continue;
 									}
 									CrystalDecisions.Enterprise.Properties iProps = iProp.Properties;
-									Property majorVersionProp = (Property)iProps[SI_VERSION_MAJOR];
+									Property majorVersionProp = iProps[SI_VERSION_MAJOR];
 									if (majorVersionProp.Value == null || !(majorVersionProp.Value is System.Int32))
 									{
 										Warn(kind, new object[]{SI_PLUGIN_XSD_VERSIONS, i, SI_VERSION_MAJOR}, null);
 										continue;
 									}
-									Property minorVersionProp = (Property)iProps[SI_VERSION_MINOR];
+									Property minorVersionProp = iProps[SI_VERSION_MINOR];
 									if (minorVersionProp.Value == null || !(minorVersionProp.Value is System.Int32))
 									{
 										Warn(kind, new object[]{SI_PLUGIN_XSD_VERSIONS, i, SI_VERSION_MINOR}, null);
 										continue;
 									}
-									Property propNameProp = (Property)iProps[SI_XSD_VALUE_PROP];
+									Property propNameProp = iProps[SI_XSD_VALUE_PROP];
 									if (propNameProp.Value == null || !(propNameProp.Value is String))
 									{
 										Warn(kind, new object[]{SI_PLUGIN_XSD_VERSIONS, i, SI_XSD_VALUE_PROP}, null);

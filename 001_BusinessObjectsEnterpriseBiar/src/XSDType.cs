@@ -309,10 +309,10 @@ namespace BusinessObjects.Enterprise.Biar
 		//returns a child element with an element node that having the
 		//specified name. Returns null if an element node cant be found
 		//or if the child element has no element node
-		internal XSDElement GetElement(String qualifiedName, DefinitionSpace m_defnSpace)
+		internal XSDElement GetElement(String qualifiedName, DefinitionSpace defnSpace)
 		{
 			QualifiedName qName = new QualifiedName(qualifiedName);
-			XSDFile file = m_defnSpace.GetXSDForPrefix(qName.Prefix);
+			XSDFile file = defnSpace.GetXSDForPrefix(qName.Prefix);
 			if (file == null) throw new XSDException.MissingTypeInfoException(qualifiedName);
 
 			XSDType type = this;
