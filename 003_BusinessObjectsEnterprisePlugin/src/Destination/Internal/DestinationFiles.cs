@@ -34,7 +34,7 @@ namespace BusinessObjects.Enterprise.Plugin.Destination.Internal
 
       protected override object createCollectionObject(int index)
       {
-         return (object)m_bag.get(index);
+         return m_bag.get(index);
       } //createCollectionObject
    } //DestinationFiles
 

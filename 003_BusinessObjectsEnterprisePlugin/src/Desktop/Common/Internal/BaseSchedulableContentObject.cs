@@ -143,7 +143,7 @@ namespace BusinessObjects.Enterprise.Plugin.Desktop.Common.Internal
 				}
 				else
 				{
-					return (bool)p.Boolean;
+					return p.Boolean;
 				}
 			}
 			set			
@@ -204,7 +204,7 @@ namespace BusinessObjects.Enterprise.Plugin.Desktop.Common.Internal
 				{
 					return false;
 				}
-				return (bool)p.Boolean;
+				return p.Boolean;
 			}
 			set
 			{
@@ -223,7 +223,7 @@ namespace BusinessObjects.Enterprise.Plugin.Desktop.Common.Internal
 				{
 					throw new BusinessObjects.Enterprise.Exception.SDKException.PropertyNotFoundException(PropertyIds.SI_SHARING);
 				}
-				return (bool)p.Boolean;
+				return p.Boolean;
 			}
 			set
 			{
@@ -261,7 +261,7 @@ namespace BusinessObjects.Enterprise.Plugin.Desktop.Common.Internal
 				{
 					throw new BusinessObjects.Enterprise.Exception.SDKException.PropertyNotFoundException(PropertyIds.SI_RFSH_HITS_DB);
 				}
-				return (bool)p.Boolean;
+				return p.Boolean;
 			}
 			set
 			{
@@ -341,11 +341,11 @@ namespace BusinessObjects.Enterprise.Plugin.Desktop.Common.Internal
 					PropertyArrayHelper bagHelper = new PropertyArrayHelper((PropertyBag)value, PropertyIds.SI_TOTAL);
 					if (locExists)
 					{
-						msg = string.Format(tmp, (object[])global::SupportClassPLUGINS.ICollectionSupport.ToArray(bagHelper));
+						msg = string.Format(tmp, global::SupportClassPLUGINS.ICollectionSupport.ToArray(bagHelper));
 					}
 					else
 					{
-						msg = string.Format(tmp, new string[] { resId, concatenateStrings((object[])global::SupportClassPLUGINS.ICollectionSupport.ToArray(bagHelper)) });
+						msg = string.Format(tmp, new string[] { resId, concatenateStrings(global::SupportClassPLUGINS.ICollectionSupport.ToArray(bagHelper)) });
 					}
 				}
 				else

@@ -229,12 +229,12 @@ namespace BusinessObjects.Enterprise.Plugin.Desktop.CustomRole.Internal
 		private void lock_Renamed()
 		{
 			// A timeout of -1 waits indefinitely for the lock.
-			m_rwLock.AcquireReaderLock(-1);
+			m_rwLock.AcquireReaderLock(Timeout.Infinite);
 		}
 
 		private void lockModify()
 		{
-			m_rwLock.AcquireWriterLock(-1);
+			m_rwLock.AcquireWriterLock(Timeout.Infinite);
 		}
 
 		/// <summary>

@@ -421,7 +421,7 @@ namespace BusinessObjects.Enterprise.Plugin.Desktop.Server.Internal
         {
             IProperty prop = getProperty(PropertyIds.SI_EXPECTED_RUN_STATE);
             // Missing property or null value maps to Invalid.
-            return ((ExpectedRunState)((prop != null && prop.Value != null) ? (ExpectedRunState)prop.Value : ExpectedRunState.Invalid));
+            return ((prop != null && prop.Value != null) ? (ExpectedRunState)prop.Value : ExpectedRunState.Invalid);
         }
 
         public void setExpectedRunState(ExpectedRunState state)

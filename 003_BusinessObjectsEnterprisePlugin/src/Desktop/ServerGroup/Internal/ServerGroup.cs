@@ -55,7 +55,7 @@ namespace BusinessObjects.Enterprise.Plugin.Desktop.ServerGroup.Internal
                     // Selector 1 picks the server members; getSubGroups uses 0 over the same
                     // properties.
                     m_servers =
-                        new GroupAssociates(1, this.Properties);
+                        new GroupAssociates(GroupAssociates.GROUP_MEMBER, this.Properties);
                 }
             }
 
@@ -73,7 +73,7 @@ namespace BusinessObjects.Enterprise.Plugin.Desktop.ServerGroup.Internal
                 if (m_subGroups == null)
                 {
                     m_subGroups =
-                        new GroupAssociates(0, this.Properties);
+                        new GroupAssociates(GroupAssociates.SUB_GROUP, this.Properties);
                 }
             }
             return m_subGroups;

@@ -89,8 +89,7 @@ namespace BusinessObjects.Enterprise.Plugin.Desktop.User.Internal
             }
             set
             {
-                bool val = value;
-                setProp(PropertyIds.SI_PASSWORDEXPIRE, val);
+                setProp(PropertyIds.SI_PASSWORDEXPIRE, value);
             }
         }
 
@@ -174,7 +173,7 @@ namespace BusinessObjects.Enterprise.Plugin.Desktop.User.Internal
                     if (m_groups == null)
                     {
                         m_groups =
-                            new GroupAssociates(2, this.Properties);
+                            new GroupAssociates(GroupAssociates.PARENT_GROUP, this.Properties);
                     }
                 }
                 return m_groups;

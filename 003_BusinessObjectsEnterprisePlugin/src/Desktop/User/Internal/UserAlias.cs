@@ -32,14 +32,14 @@ namespace BusinessObjects.Enterprise.Plugin.Desktop.User.Internal {
 				// gives ID "S-1-5-21".
 				Property prop = (Property)m_aliasProperties.GetProperty(PropertyIds.SI_ID) ;
 				LOG.AssertNotNull(prop, "prop");
-				string ID2 = prop.String;
+				string combinedID = prop.String;
 				// With no colon IndexOf returns -1, so Idx+1 is 0 and the whole stored value is
 				// returned unchanged.
-				int Idx = ID2.IndexOf(":");
+				int Idx = combinedID.IndexOf(":");
 
 				//Remove the authentication portion of the property value before returning.
-				string id2 = ID2.Substring(Idx+1);
-				return id2;
+				string id = combinedID.Substring(Idx+1);
+				return id;
 			}
 		}
 

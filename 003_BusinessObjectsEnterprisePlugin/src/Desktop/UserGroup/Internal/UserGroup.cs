@@ -39,7 +39,7 @@ namespace BusinessObjects.Enterprise.Plugin.Desktop.UserGroup.Internal {
             lock (this)
             {
                 if (m_subGroups == null)
-                    m_subGroups = new GroupAssociates(0, Properties);
+                    m_subGroups = new GroupAssociates(GroupAssociates.SUB_GROUP, Properties);
                 return m_subGroups;
             }
 	    }
@@ -49,7 +49,7 @@ namespace BusinessObjects.Enterprise.Plugin.Desktop.UserGroup.Internal {
             lock (this)
             {
                 if (m_users == null)
-                    m_users = new GroupAssociates(1, Properties);
+                    m_users = new GroupAssociates(GroupAssociates.GROUP_MEMBER, Properties);
                 return m_users;
             }
         }
@@ -59,7 +59,7 @@ namespace BusinessObjects.Enterprise.Plugin.Desktop.UserGroup.Internal {
             lock (this)
             {
                 if (m_parents == null)
-                    m_parents = new GroupAssociates(2, Properties);
+                    m_parents = new GroupAssociates(GroupAssociates.PARENT_GROUP, Properties);
                 return m_parents;
             }
         }

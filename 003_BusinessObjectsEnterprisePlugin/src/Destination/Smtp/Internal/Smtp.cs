@@ -191,7 +191,7 @@ namespace BusinessObjects.Enterprise.Plugin.Destination.Smtp.Internal
 
       protected override object createCollectionObject(int index)
       {
-         return (object)m_bag.get(index);
+         return m_bag.get(index);
       } //createCollectionObject
    } //SmtpAddresses
 
