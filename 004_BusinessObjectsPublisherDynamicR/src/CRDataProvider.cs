@@ -589,7 +589,7 @@ namespace BusinessObjects.Publisher.DynamicRecipients.CrystalReports
                     String lineToPrint = String.Empty;
                     for (int j = 1, count = resultset.FieldCount; j <= count; j++)
                     {
-                        lineToPrint += resultset.GetString((int)j) + " ";
+                        lineToPrint += resultset.GetString(j) + " ";
                         if (j == count)
                         {
                             Console.WriteLine();

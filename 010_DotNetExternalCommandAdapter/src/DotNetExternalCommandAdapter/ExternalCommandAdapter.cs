@@ -216,8 +216,8 @@ namespace DotNetExternalCommandAdapter
                 }
 
                 // create an object
-                object or = Activator.CreateInstance( t, null );
-                return or;
+                object obj = Activator.CreateInstance( t, null );
+                return obj;
             }
             catch ( Exception )
             {
