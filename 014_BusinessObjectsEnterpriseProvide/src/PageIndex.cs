@@ -137,7 +137,7 @@ namespace BusinessObjects.Enterprise.Providers
 			// just the first and the last item of each page 
 				
 			// Check the first one
-			InfoObject o = (InfoObject) objs[1];
+			InfoObject o = objs[1];
 			if (o.ID != m_firstItemID)
 			{
 				return false;
@@ -162,7 +162,7 @@ namespace BusinessObjects.Enterprise.Providers
 				{
 					return false;
 				}
-				InfoObject last = (InfoObject) objs[numItemsPerPage];
+				InfoObject last = objs[numItemsPerPage];
 				if (last.ID != m_lastItemID)
 				{
 					return false;

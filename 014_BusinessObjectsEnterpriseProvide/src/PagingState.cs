@@ -760,16 +760,16 @@ namespace BusinessObjects.Enterprise.Providers
             }
 
             // This holds a range count, not a page index; zero means nothing has loaded.
-            int lastPageIx = NumberOfRangesLoaded;
+            int rangesLoaded = NumberOfRangesLoaded;
 
             // if haven't loaded a single range or
             // are at the end, return false
-            if( lastPageIx <= 0 )
+            if( rangesLoaded <= 0 )
             {
                 return false;
             }
 
-            if( CurrentRangeNumber < lastPageIx )
+            if( CurrentRangeNumber < rangesLoaded )
             {
                 return true;
             }

@@ -310,12 +310,11 @@ namespace BusinessObjects.Enterprise.Providers
             {
                 m_orderByElements = new ArrayList();
 
-                // Upper-cased so the ASC, DESC and SI_ID checks ignore case; the variable name
-                // says lower but it is not.
-                string lower = m_orderByClause.ToUpper();
+                // Upper-cased so the ASC, DESC and SI_ID checks ignore case.
+                string upperClause = m_orderByClause.ToUpper();
 
                 // break it into separate parts
-                string[] orderByParts = lower.Split( new char[] { ',', ' ' },
+                string[] orderByParts = upperClause.Split( new char[] { ',', ' ' },
                     StringSplitOptions.RemoveEmptyEntries );
 
                 bool hasSIID = false;

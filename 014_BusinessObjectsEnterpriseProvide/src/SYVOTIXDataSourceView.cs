@@ -215,10 +215,9 @@ namespace BusinessObjects.Enterprise.Providers
                 Control targetControl = target as Control;
                 if (targetControl != null)
                 {
-                    Control ctlr = targetControl;
                     // Controls are keyed by ID plus handler name so the key survives postbacks;
                     // other targets are keyed by the MethodInfo itself.
-                    userKey = ctlr.ID + "_" + del.Method.Name;
+                    userKey = targetControl.ID + "_" + del.Method.Name;
                 }
                 else
                 {
@@ -301,8 +300,8 @@ namespace BusinessObjects.Enterprise.Providers
             QuerySettings settings = new QuerySettings(query);
 
             query = settings.Properties;
-            string[] but = query.Split(new char[] { ' ', ',' }, StringSplitOptions.RemoveEmptyEntries);
-            return but;
+            string[] propertyNames = query.Split(new char[] { ' ', ',' }, StringSplitOptions.RemoveEmptyEntries);
+            return propertyNames;
         }
 
 

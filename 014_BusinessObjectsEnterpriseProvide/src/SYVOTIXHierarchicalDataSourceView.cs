@@ -126,8 +126,8 @@ namespace BusinessObjects.Enterprise.Providers {
             try
             {
                 Properties docs = obj.Properties;
-                Property docCount = docs["SI_DOCUMENTS"];
-                Properties prop = docCount.Properties;
+                Property documentsProp = docs["SI_DOCUMENTS"];
+                Properties prop = documentsProp.Properties;
                 Property countProp = prop["SI_TOTAL"];
                 int totalCount = (int)countProp.Value;
                 for(int i = 1; i <= totalCount; ++i)

@@ -347,11 +347,11 @@ namespace BusinessObjects.Enterprise.Providers {
             // Return the first object
             InfoObjects infos = datasrc.InfoStore.Query(queryStr);
             InfoObject info = infos[1];
-            Properties ret1 = info.Properties;
-            Property p = ret1["SI_AGGREGATE_COUNT"];
-            Properties ret2 = p.Properties;
+            Properties props = info.Properties;
+            Property p = props["SI_AGGREGATE_COUNT"];
+            Properties countProps = p.Properties;
 
-            Property count = ret2["SI_ID"];
+            Property count = countProps["SI_ID"];
             return (int)count.Value;
         }
 

@@ -2,7 +2,7 @@ using System;
 using System.Globalization;
 using System.Security.Principal;
 using System.Security.Permissions;
-using BasicList = System.Collections.Specialized.NameValueCollection;
+using System.Collections.Specialized;
 using System.ComponentModel;
 using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;
@@ -14,7 +14,6 @@ using System.Web.Security;
 
 // SDK objects
 using CrystalDecisions.Enterprise;
-using InfoX = CrystalDecisions.Enterprise.InfoStore;
 using User = CrystalDecisions.Enterprise.Desktop.User;
 using BusinessObjects.Enterprise.Providers;
 
@@ -121,44 +120,44 @@ namespace BusinessObjects.Enterprise.Providers
         /// unknown. connectionStringName and authentication are required. Authentication is parsed
         /// case-insensitively, and an unknown name throws from Enum.Parse.
         /// </summary>
-        public override void Initialize(String name, BasicList config)
+        public override void Initialize(String name, NameValueCollection config)
         {
             if (config == null)
                 throw new ArgumentNullException("config");
 
             base.Initialize(name, config);
 
-            String applicationName = config.Get("applicationName");
+            String configValue = config.Get("applicationName");
             config.Remove("applicationName");
-            if (applicationName == null)
-                applicationName = String.Empty;
-            this.m_strApplicationName = applicationName;
+            if (configValue == null)
+                configValue = String.Empty;
+            this.m_strApplicationName = configValue;
 
-            applicationName = config.Get("connectionStringName");
+            configValue = config.Get("connectionStringName");
             config.Remove("connectionStringName");
-            if (applicationName == null)
+            if (configValue == null)
                 throw new ProviderException(String.Format(ResourceMgr.GetString("IDS_ERR_CONFIG_INVALID"),
                     "connectionStringName"));
-            ConnectionStringSettings css = ConfigurationManager.ConnectionStrings[applicationName];
+            ConnectionStringSettings css = ConfigurationManager.ConnectionStrings[configValue];
             if (css == null)
                 throw new ProviderException(String.Format(ResourceMgr.GetString("IDS_ERR_CONFIG_INVALID"),
                     "connectionStringName"));
             this.m_cms = css.ConnectionString;
 
-            applicationName = config.Get("authentication");
+            configValue = config.Get("authentication");
             config.Remove("authentication");
-            if (applicationName == null)
+            if (configValue == null)
                 throw new ProviderException(String.Format(ResourceMgr.GetString("IDS_ERR_CONFIG_INVALID"),
                     "authentication"));
-            this.m_auth = (AuthenticationType)Enum.Parse(typeof(AuthenticationType), applicationName, true);
+            this.m_auth = (AuthenticationType)Enum.Parse(typeof(AuthenticationType), configValue, true);
 
-            applicationName = config.Get("enableCookies");
+            configValue = config.Get("enableCookies");
             config.Remove("enableCookies");
-            if (applicationName != null)
+            if (configValue != null)
             {
                 try
                 {
-                    this.m_enableCookies = Boolean.Parse(applicationName);
+                    this.m_enableCookies = Boolean.Parse(configValue);
                 }
                 catch (Exception)
                 {
@@ -167,12 +166,12 @@ namespace BusinessObjects.Enterprise.Providers
                 }
             }
 
-            applicationName = config.Get("tokenExpiry");
+            configValue = config.Get("tokenExpiry");
             config.Remove("tokenExpiry");
-            if (applicationName != null)
+            if (configValue != null)
                 try
                 {
-                    this.m_tokenExpiry = Int32.Parse(applicationName);
+                    this.m_tokenExpiry = Int32.Parse(configValue);
                 }
                 catch
                 {
@@ -260,7 +259,7 @@ namespace BusinessObjects.Enterprise.Providers
 
             try
             {
-                InfoX infoStore = this.InfoStore;
+                InfoStore infoStore = this.InfoStore;
                 InfoObjects infos = infoStore.Query("select SI_ID from ci_systemobjects where si_name='"
                     + Utilities.EscapeQueryString(username, false, false)
                     + "' AND si_kind='User'");
@@ -285,7 +284,7 @@ namespace BusinessObjects.Enterprise.Providers
 
         public override MembershipUser GetUser(String username, bool userIsOnline)
         {
-            InfoX infoStore = this.InfoStore;
+            InfoStore infoStore = this.InfoStore;
             String query = "select SI_ID, SI_NAME, SI_CREATION_TIME, si_lastlogontime,SI_EMAIL_ADDRESS ";
             query += " from ci_systemobjects where si_name='" + Utilities.EscapeQueryString(username, false, false)
                 + "' AND si_kind='User'";
@@ -329,7 +328,7 @@ namespace BusinessObjects.Enterprise.Providers
 
         public override MembershipUser GetUser(object providerUserKey, bool userIsOnline)
         {
-            InfoX infoStore = this.InfoStore;
+            InfoStore infoStore = this.InfoStore;
             String query = "select SI_ID, SI_NAME, SI_CREATION_TIME, si_lastlogontime, SI_EMAIL_ADDRESS ";
             // The key must convert to Int32, otherwise Convert throws.
             query += " from ci_systemobjects where si_id =" +
@@ -651,7 +650,7 @@ namespace BusinessObjects.Enterprise.Providers
         /// Null only when the identity key is empty. Otherwise the getter can throw
         /// TokenLogonFailedException through the cookie fallback.
         /// </summary>
-        internal InfoX InfoStore
+        internal InfoStore InfoStore
         {
             get
             {

@@ -238,8 +238,8 @@ namespace BusinessObjects.Enterprise.Providers
 
         internal static string GetEncryptedCookie(string name)
         {
-            string encryptedName = Utilities.GetCookie(CryptoUtilities.EncryptTripleDES(name));
-            return CryptoUtilities.DecryptTripleDES(encryptedName);
+            string encryptedValue = Utilities.GetCookie(CryptoUtilities.EncryptTripleDES(name));
+            return CryptoUtilities.DecryptTripleDES(encryptedValue);
         }
 
         public static CultureInfo GetCultureInfoFromName(string cultureName)

@@ -36,7 +36,7 @@ namespace BusinessObjects.Enterprise.Providers.Data
 		{
 			// Unlike the other types here, both keys are required, so a missing one makes
 			// deserialization throw.
-			m_columnName = (string) info.GetString(SER_NAME);
+			m_columnName = info.GetString(SER_NAME);
 			m_dataType = (Type) info.GetValue(SER_TYPE, typeof(Type));
 		} 
 
