@@ -62,18 +62,18 @@ static partial class Program
     {
         IInfoObjects objects = s_store.NewInfoObjectCollection();
 
-        // 1 folders
+        // folders
         IInfoObject reports = Create( objects, "CrystalEnterprise.Folder", "Reports", 23 );
         s_store.Commit( objects );
         IInfoObject year = Create( objects, "CrystalEnterprise.Folder", "2026", reports.ID );
         s_store.Commit( objects );
         IInfoObject q1 = Create( objects, "CrystalEnterprise.FavoritesFolder", "Q1", year.ID );
-        // 2 hyperlink, 3 shortcut
+        // hyperlink, shortcut
         IHyperlink link = (IHyperlink)Create( objects, "CrystalEnterprise.Hyperlink", "Home page", reports.ID );
         link.setHyperlink( "http://127.0.0.1/home" );
         IShortcut shortcut = (IShortcut)Create( objects, "CrystalEnterprise.Shortcut", "To 2026", 23 );
         shortcut.TargetID = year.ID;
-        // 4 object package, 5 stored documents in it
+        // object package, stored documents in it
         IInfoObject package = Create( objects, "CrystalEnterprise.ObjectPackage", "Month end", reports.ID );
         s_store.Commit( objects );
         string dir = Path.Combine( Path.GetTempPath(), "plugins-example" );
@@ -92,7 +92,7 @@ static partial class Program
             content.ViewingShareReport = true;
             content.ViewingShareInterval = 60000;
         }
-        // 6 events
+        // events
         IEvent fileEvent = (IEvent)Create( objects, "CrystalEnterprise.Event", "Orders arrived", 21 );
         fileEvent.Description = "the orders file is there";
         fileEvent.EventType = CeEvents_Fields.FILE;
@@ -104,7 +104,7 @@ static partial class Program
         IEvent scheduleEvent = (IEvent)Create( objects, "CrystalEnterprise.Event", "After the load", 21 );
         scheduleEvent.EventType = CeEvents_Fields.SCHEDULE;
         ( (IScheduleEvent)scheduleEvent.EventInterface ).DependencyType = 1;
-        // 7 custom role
+        // custom role
         ICustomRole role = (ICustomRole)Create( objects, "CrystalEnterprise.CustomRole", "Report editors", 23 );
         role.RoleRights.AddRoleRight( 3, 1, true );
         role.RoleRights.AddRoleRight( 6, 1, false );
@@ -112,7 +112,7 @@ static partial class Program
         role.RoleRights.RemoveRoleRight( 6, 1 );
         ( (IntendedPlugins)role.IntendedPlugins ).add( "CrystalEnterprise.Pdf" );
         ( (IntendedPlugins)role.IntendedPlugins ).add( "CrystalEnterprise.Excel" );
-        // 8 licence key
+        // licence key
         ILicenseKey key = (ILicenseKey)Create( objects, "CrystalEnterprise.LicenseKey", "", 24 );
         key.setLicenseKey( "AB12-CD34-EF56" );
         s_store.Commit( objects );

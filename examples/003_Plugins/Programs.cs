@@ -38,7 +38,7 @@ static partial class Program
     static void Programs()
     {
         IInfoObjects objects = s_store.NewInfoObjectCollection();
-        // 4 program-wide policy: the program object in folder 27
+        // program-wide policy: the program object in folder 27
         IProgramGlobal global = (IProgramGlobal)Create( objects, "CrystalEnterprise.Program", "Program settings", 27 );
         global.RunBinaryAndScriptAllowed = true;
         global.RunJavaAllowed = false;
@@ -90,7 +90,7 @@ static partial class Program
         IProgram loadedInstance = (IProgram)Load( instance.ID );
         Console.Write( "instance result ({0}): {1}", loadedInstance.ResultMIMEType, System.Text.Encoding.ASCII.GetString( loadedInstance.ResultByteStream ) );
 
-        // 5 the job server starts the .NET program object through the wrapper, with a logon token
+        // the job server starts the .NET program object through the wrapper, with a logon token
         string token = s_session.CreateLogonToken( 10, 2 );
         Console.WriteLine( "program wrapper, SalesTotal:" );
         RunProgramWrapper( new[] { "ProgramWrapper", token, ( (IInfoObject)dotnet ).ID.ToString(), typeof( SalesTotal ).AssemblyQualifiedName, "1200.50", "830", "99.5" } );

@@ -48,7 +48,7 @@ static partial class Program
     {
         Environment.CurrentDirectory = AppDomain.CurrentDomain.BaseDirectory;
         IInfoObjects objects = s_store.NewInfoObjectCollection();
-        // 7 destinations
+        // destinations
         IDestinationPlugin diskPlugin = (IDestinationPlugin)Create( objects, "CrystalEnterprise.DiskUnmanaged", "CrystalEnterprise.DiskUnmanaged", 29 );
         IDiskUnmanagedOptions disk = (IDiskUnmanagedOptions)diskPlugin.ScheduleOptions;
         disk.DestinationFiles.Add( "/srv/reports/sales.pdf" );
@@ -122,14 +122,14 @@ static partial class Program
         watchedFile.SetProperty( "Filename", "/in/sales.csv" );
         watchedFile.SetProperty( "LastNotifiedTime", new DateTime( 2026, 1, 2, 3, 4, 5 ) );
         Service( events, "EventServerAdmin", new object[] { "ESFilePollTime", 10 }, new object[] { "ESListFileMonitored", watched.ToString() } );
-        // 3 a server group of them (issue 2 of 3)
+        // a server group of them
         IInfoObject group = Create( objects, "CrystalEnterprise.ServerGroup", "Batch servers", 17 );
         s_store.Commit( objects );
         Request( group, PropertyIds.SI_ADM_ADD_MEMBERS, ( (IInfoObject)jobs ).ID, ( (IInfoObject)frs ).ID );
         s_store.Commit( objects );
         Console.WriteLine( "server group Batch servers: servers" + Ids( ( (IServerGroup)Load( group.ID ) ).getServers() ) );
 
-        // 1 the servers, as the CMS gives them back
+        // the servers, as the CMS gives them back
         foreach ( IServer s in new[] { cms, jobs, frs } )
         {
             IServer server = (IServer)Load( ( (IInfoObject)s ).ID );
@@ -172,7 +172,7 @@ static partial class Program
         Console.WriteLine( "job server after the change: max jobs {0}, temp {1}, destination {2}: {3}, enabled {4}", jobAdmin.MaxJobs, jobAdmin.TempDir,
             ftpDestination.Name, Describe( ftpDestination.PluginInterface ), ftpDestination.Enabled );
 
-        // 6 auditing, per server kind: a switch set and committed is what the next read gives
+        // auditing, per server kind: a switch set and committed is what the next read gives
         IServer loadedCms = (IServer)Load( ( (IInfoObject)cms ).ID );
         IAuditAdmin audit = loadedCms.AuditAdmin;
         ICmsAuditAdmin cmsAudit = (ICmsAuditAdmin)audit.ServerAuditAdmin;

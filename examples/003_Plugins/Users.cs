@@ -46,7 +46,7 @@ static partial class Program
         policy.SharedSecret = "trusted-secret";
         Create( objects, "secLDAP", "LDAP", 26 );
         s_store.Commit( objects );
-        // 1 user
+        // user
         IUser user = (IUser)Create( objects, "CrystalEnterprise.User", "jdoe", 19 );
         user.FullName = "Jane Doe";
         user.EmailAddress = "jane@127.0.0.1";
@@ -57,7 +57,7 @@ static partial class Program
         Refused( "alias secEnterprise:jdoe", () => user.Aliases.addNew( "secEnterprise:jdoe", false ) );
         Refused( "alias secWinAD:jdoe (plug-in not installed)", () => user.Aliases.addExisting( "secWinAD:jdoe", "secWinAD:S-1-5", false ) );
         s_store.Commit( objects );
-        // 2 groups: jdoe in Sales, Sales EMEA under Sales
+        // groups: jdoe in Sales, Sales EMEA under Sales
         IInfoObject sales = Create( objects, "CrystalEnterprise.UserGroup", "Sales", 20 );
         Request( sales, PropertyIds.SI_ADM_ADD_MEMBERS, ( (IInfoObject)user ).ID );
         ( (IUserGroup)sales ).getAliases().addNew( "secLDAP:sales", false );
@@ -83,7 +83,7 @@ static partial class Program
         Refused( "logon jdoe with s3cret after the change", () => Factory.GetSessionMgr().Logon( "jdoe", "s3cret", "localhost", "secEnterprise" ) );
         Refused( "logon jdoe with n3w-pass", () => Factory.GetSessionMgr().Logon( "jdoe", "n3w-pass", "localhost", "secEnterprise" ) );
 
-        // 6 secEnterprise: the logon message, the policy
+        // secEnterprise: the logon message, the policy
         MemoryStream message = new MemoryStream();
         ISecurityPlugIn auth = (ISecurityPlugIn)new PluginMgr().GetPluginInterface( "secEnterprise", "auth" );
         Console.WriteLine( "logon message: status {0}, {1} bytes ending in 0: {2}", auth.startLogin( "jdoe", "n3w-pass", "localhost", message ),

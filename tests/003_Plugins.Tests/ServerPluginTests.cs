@@ -107,7 +107,7 @@ public class ServerPluginTests
         ( (ISmtpOptions)smtp.ScheduleOptions ).Subject = "Sales";
         ObURL key = new ObURL { ClassName = "JSDPB" };
         key.Properties.SetProperty( "m_name", "CrystalEnterprise.Smtp" );
-        string options = (string)new WireOb2Packer().pack( ( (PropertyBag)smtp.Properties ).GetPropertyBag( PropertyIds.SI_DEST_SCHEDULEOPTIONS ), -1, -1, false );
+        string options = (string)new WireOb2Packer().pack( ( (PropertyBag)smtp.Properties ).GetPropertyBag( PropertyIds.SI_DEST_SCHEDULEOPTIONS ), IBagPacker_Fields.DEFAULT_MASK, IBagPacker_Fields.DEFAULT_MASK, false );
         IServer server = Server( "jobserver", "JobServerAdmin", new object[] { key.ToString(), options }, new object[] {
             "ISPROP_DEST_LIST", List( "JSDL", "m_list", new object[] { ObURLPacker.CLASS_NAME, "JSDR", "m_name", "CrystalEnterprise.Smtp" } ) } );
         IJobServerAdmin admin = (IJobServerAdmin)server.ServerAdmin;
