@@ -207,6 +207,7 @@ namespace BusinessObjects.Enterprise.Biar
 				null, impOptions);
 
 			// Reset info-objects
+			m_infoObjects = null;
 			ParentID2ObjectCountHash = null;
 			ParentID2ObjIDsHash = null;
 			topUniverseFolderID = -1;
@@ -433,13 +434,12 @@ namespace BusinessObjects.Enterprise.Biar
 								objCountHash[iObj.ProgID] = count + 1;
 
 								int objPkgCompCount = 0;
-								if (objPkgComp > 0 && objCountHash.ContainsKey(PROGID_OBJECTPACKAGE_COMP))
+								if (objCountHash.ContainsKey(PROGID_OBJECTPACKAGE_COMP))
 									objPkgCompCount = (int)objCountHash[PROGID_OBJECTPACKAGE_COMP];
 
 								// Package components accumulate per parent under a pseudo-ProgID.
 								// Example: two packages with 3 and 4 components in one folder give
-								// 7. The key is written with 0 for every object, not only
-								// packages.
+								// 7. Every other object adds 0.
 								objCountHash[PROGID_OBJECTPACKAGE_COMP] = objPkgCompCount + objPkgComp;
 
 								ParentID2ObjectCountHash[iObj.ParentID] = objCountHash;
@@ -553,9 +553,9 @@ namespace BusinessObjects.Enterprise.Biar
 								bToBeAdded &= (iObj.ParentCUID != excludedParentCUIDStr);
 
 							// Only one of these branches applies, in this order: an ID or ancestor
-							// list, a CUID list, the instance filters, the children filter, then
-							// the application-object filter. A restriction that hits an earlier
-							// branch skips the later ones.
+							// list, a CUID list, the instance filters, then the application-object
+							// filter. A restriction that hits an earlier branch skips the later ones.
+							// The children and field filters below apply on top of them.
 							if (ancestorList != null)
 								if (bValueListIsAncestors)
 									bToBeAdded &= descendants!=null ? descendants.Contains(iObj.ID) : false;
@@ -567,13 +567,6 @@ namespace BusinessObjects.Enterprise.Biar
 								bToBeAdded &= iObj.Instance;
 							else if (getAllChildren || (bParseRestriction && bFormatValueListAsString == false) || getPublications)
 								bToBeAdded &= iObj.Instance==false;
-							else if (bParseRestriction && bGetObjectsWithRealChildren != false)
-							{
-								Property children = null;
-								try {children = iObj.Properties["SI_CHILDREN"];}catch{children = null;};
-								if (children != null)
-									bToBeAdded &= (int)children.Value > 0;
-							}
 							else if (getAppFolderContents || getFoldersFromGenericApp || getUniverses || getObjectsFromGenericApp || parentID == -SEC_ID_APPLICATION_FOLDER)
 							{
 								Property appobj = null;
@@ -583,6 +576,14 @@ namespace BusinessObjects.Enterprise.Biar
 								else bToBeAdded = false;
 								if (parentID == -SEC_ID_APPLICATION_FOLDER)
 									bToBeAdded &= iObj.ParentCUID != CeSecurityCUID.RootFolder.CONNECTION; 
+							}
+
+							if (bParseRestriction && bGetObjectsWithRealChildren != false)
+							{
+								Property children = null;
+								try {children = iObj.Properties["SI_CHILDREN"];}catch{children = null;};
+								if (children != null)
+									bToBeAdded &= (int)children.Value > 0;
 							}
 
 							if (bParseRestriction && fieldName != null && fieldName.Length != 0)

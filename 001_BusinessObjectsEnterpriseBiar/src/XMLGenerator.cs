@@ -317,7 +317,7 @@ namespace BusinessObjects.Enterprise.Biar
         }
         private void WriteValue(object val, object hashPropVal)
         {
-            string stringvalue = val.ToString();
+            string stringvalue = Convert.ToString(val, CultureInfo.InvariantCulture);
             if (hashPropVal == null)
                 WriteValue(stringvalue, stringvalue);
             else
@@ -479,6 +479,8 @@ namespace BusinessObjects.Enterprise.Biar
                             GenerateCustomRelation(prop.PropertyBag);
                         else
                             GenerateCustomPropertyBag(prop.PropertyBag, false);
+                    else if (XMLOptions.isEncrypted(propFlags)) //The value was decrypted on the way in; write no secret
+                        WriteValue("");
                     else if (propValue != null)
                         WriteValue(propValue, propValueForDigest);
 
@@ -574,8 +576,8 @@ namespace BusinessObjects.Enterprise.Biar
         }
 
         /// <summary>
-        /// Writes straight to the writer. The value goes out exactly as given, is not escaped here,
-        /// and is not added to the digest.
+        /// Writes straight to the writer. The value goes out in the invariant culture and escaped,
+        /// or empty when it is marked encrypted, and is not added to the digest.
         /// </summary>
         private void WriteDataProperty(string propName, object val, string nameId, int flags)
         {
@@ -589,7 +591,7 @@ namespace BusinessObjects.Enterprise.Biar
                 buff.Append(" ").Append("flags").Append("=\"").Append(flags).Append("\"");
 
             buff.Append(">")
-               .Append(val)
+               .Append(XMLOptions.isEncrypted(flags) ? "" : ProcessString(Convert.ToString(val, CultureInfo.InvariantCulture)))
                .Append("</").Append(propName).Append(">\n");
 
             m_writer.Write(buff);

@@ -2,10 +2,13 @@ using System;
 using System.IO;
 using File = System.IO.File;
 using System.IO.Compression;
+using System.Globalization;
+using System.Threading;
 using System.Linq;
 using System.Text;
 using BusinessObjects.Enterprise.Biar;
 using BusinessObjects.Enterprise.Lib.Collections;
+using BusinessObjects.Enterprise.Lib.Encryption;
 using CrystalDecisions.Enterprise;
 using Xunit;
 using CmsServer = Cms.CmsServer;
@@ -161,5 +164,24 @@ public class BiarEngineTests
 
         InfoObject q2 = TestCms.Engine.ImportFromXMLString( File.ReadAllText( xml ), CeSecurityCUID.RootFolder.ROOT_FOLDER, null, 0 ).Objects[tree[3].CUID];
         Assert.Equal( due.ToUniversalTime(), ( (DateTime)q2.Properties["SI_DUE"].Value ).ToUniversalTime() );
+    }
+
+    [Fact]
+    public void WritesCustomNumbersWhateverTheLocaleAndNoDecryptedSecret()
+    {
+        InfoObject outer;
+        InfoObjects tree = TestCms.Tree( out outer );
+        tree[3].Properties.Add( "SI_RATE", 1.5 );
+        tree[3].Properties.Add( "SI_SECRET", EncryptionFactory.DefaultEncryption.encrypt( "s3cret" ), (CePropFlags)0x800000 );
+        string xml = TestCms.NewPath( ".xml" );
+        CultureInfo culture = Thread.CurrentThread.CurrentCulture;
+        Thread.CurrentThread.CurrentCulture = new CultureInfo( "de-DE" );
+        try { TestCms.Engine.ExportToXML( tree, xml, TestCms.NewPath( "/" ), 0 ); }
+        finally { Thread.CurrentThread.CurrentCulture = culture; }
+        Assert.DoesNotContain( "s3cret", File.ReadAllText( xml ) );
+        TestCms.Forget( tree, outer );
+
+        InfoObject q2 = TestCms.Engine.ImportFromXMLString( File.ReadAllText( xml ), CeSecurityCUID.RootFolder.ROOT_FOLDER, null, 0 ).Objects[tree[3].CUID];
+        Assert.Equal( 1.5, q2.Properties["SI_RATE"].Value );
     }
 }

@@ -75,6 +75,31 @@ public class WizardTests
         int reports, shortcuts;
         source.get_NumObjectsInFolder( tree[1].ID, null, out reports, out shortcuts );
         Assert.Equal( new[] { 2, 0 }, new[] { reports, shortcuts } );
+
+        // the same source logged on to another archive lists that archive's objects
+        InfoObjects other;
+        Assert.True( source.Logon( "APS=localhost;USER=Administrator;PWD=;BIAR=" + Export( out other, out listener ), out version ) );
+        Assert.Equal( new[] { "Q1", "Q2" }, Titles( source.GetObjects( "CrystalEnterprise.Txt", false, other[1].ID, null, new Collector() ) ) );
+    }
+
+    [Fact]
+    public void TheSourceCountsThePackagesOfAFolderAndTheirComponents()
+    {
+        InfoObject outer;
+        InfoObjects tree = TestCms.Tree( out outer );
+        InfoObject package = TestCms.Add( tree, "ObjectPackage", "Monthly", tree[1] );
+        package.Properties.Add( "SI_PACKAGE_COMPONENTS", null ).Properties.Add( "SI_TOTAL", 3 );
+        TestCms.Add( tree, "Txt", "Q3", tree[1] );
+        string biar = TestCms.NewPath( ".biar" );
+        TestCms.Engine.ExportToXML( tree, biar, BiarOptions.INCLUDE_FRS_FILES );
+        ImportWizardImport source = new ImportWizardImport();
+        CeEnterpriseVersion version;
+        source.Logon( "APS=localhost;USER=Administrator;PWD=;BIAR=" + biar, out version );
+
+        source.GetObjects( "CrystalEnterprise.FolderContents", true, tree[1].ID, null, new Collector() );
+        int packages, components;
+        source.get_NumObjectPackagesInFolder( tree[1].ID, out packages, out components );
+        Assert.Equal( new[] { 1, 3 }, new[] { packages, components } );
     }
 
     [Fact]
@@ -94,6 +119,13 @@ public class WizardTests
         // on a CMS that does not hold the folder, the parent is known by the archived CUID alone
         global::Cms.CmsServer.Instance.Delete( tree[1].ID );
         Assert.Equal( new[] { "Q1", "Q2" }, Titles( source.GetObjects( "CrystalEnterprise.Txt", true, -1, "SI_PARENT_CUID = '" + tree[1].CUID + "'", new Collector() ) ) );
+
+        // on a CMS that holds none of them, the objects count their children as the archive holds them
+        global::Cms.CmsServer.Instance.Delete( tree[2].ID );
+        global::Cms.CmsServer.Instance.Delete( tree[3].ID );
+        source.Logon( "APS=localhost;USER=Administrator;PWD=;BIAR=" + biar, out version );
+        Assert.Equal( new[] { "Sales" }, Titles( source.GetObjects( "CrystalEnterprise.Folder", true, -1, "SI_CHILDREN > 0", new Collector() ) ) );
+        Assert.Empty( Titles( source.GetObjects( "CrystalEnterprise.Txt", true, -1, "SI_CHILDREN > 0", new Collector() ) ) );
     }
 
     [Fact]
