@@ -162,15 +162,15 @@ namespace BusinessObjects.Publisher.DynamicRecipients.CrystalReports
         }
 
         /// <summary>
-        /// Doubles are formatted with one decimal place, so 3 becomes "3.0"; null values come back
-        /// as null.
+        /// Doubles keep at least one decimal place, so 3 becomes "3.0" and 7.25 stays "7.25"; null
+        /// values come back as null.
         /// </summary>
         public string GetString(int columnIndex)
         {
             object value = GetCurrentRecordValue(columnIndex - 1);
             if (value != null)
                 if (value is double)
-                    return String.Format("{0:0.0}", value);
+                    return String.Format("{0:0.0##############}", value);
                 else
                     return value.ToString();
             else
@@ -389,9 +389,7 @@ namespace BusinessObjects.Publisher.DynamicRecipients.CrystalReports
         {
             get
             {
-                // The name is parsed as a 1-based column number, not looked up as a column name; a
-                // non-numeric name throws FormatException.
-                return GetCurrentRecordValue(Convert.ToInt32(name)-1);
+                return GetCurrentRecordValue(FindColumn(name)-1);
             }
         }
 

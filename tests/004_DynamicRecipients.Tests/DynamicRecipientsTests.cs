@@ -13,7 +13,7 @@ using Xunit;
 public class DynamicRecipientsTests
 {
     const string Table = "Sheet1_.UserName,Sheet1_.Email,Sheet1_.Score:number,Sheet1_.Region::group\n"
-        + "user1,user1@example.com,3,North\nuser10,user10@example.com,7.5,South\nanna,anna@example.com,4,North\n"
+        + "user1,user1@example.com,3,North\nuser10,user10@example.com,7.25,South\nanna,anna@example.com,4,North\n"
         + "o\"brien,ob@example.com,1,East\ncarl,carl@example.com,,West\n";
 
     static readonly EnterpriseSession Session = new SessionMgr().Logon( "Administrator", "", "localhost", "secEnterprise" );
@@ -78,8 +78,10 @@ public class DynamicRecipientsTests
         Assert.Equal( "3.0", rows.GetString( 3 ) );
         Assert.Equal( 3, rows.GetInt32( 3 ) );
         Assert.Equal( "North", rows[4] );
+        Assert.Equal( "North", rows["Sheet1_.Region"] );
         Assert.True( rows.Read() );
-        Assert.Equal( 7.5, rows.GetDouble( 3 ) );
+        Assert.Equal( 7.25, rows.GetDouble( 3 ) );
+        Assert.Equal( "7.25", rows.GetString( 3 ) );
         Assert.False( rows.Read() );
         Assert.True( rows.MovePrevious() );
         Assert.Equal( "user10", rows.GetValue( 1 ) );
